@@ -284,6 +284,14 @@ namespace Renbelix.Protocol
 		/// Indicates an auditable action.
 		/// </summary>
 		Activity = 3,
+		/// <summary>
+		/// A quick status, kept only in the activity log.
+		/// </summary>
+		Status = Activity,
+		/// <summary>
+		/// Withdraws the alert of the same id.
+		/// </summary>
+		Clear = 4,
 	}
 
 	/// <summary>

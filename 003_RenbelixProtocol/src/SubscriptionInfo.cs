@@ -10,7 +10,9 @@ namespace Renbelix.Protocol
 		None = 0,
 		Add = 1,
 		Modify = 2,
+		Update = Modify,
 		Delete = 3,
+		Remove = Delete,
 	}
 
 	/// <summary>

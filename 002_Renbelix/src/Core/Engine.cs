@@ -41,7 +41,7 @@ namespace Renbelix.Core
 		{
 			this.instance = instance;
 
-			if ( this.instance.State != Core.Instance.InstanceState.Idle )
+			if ( this.instance.State != InstanceState.Idle )
 				throw new ApplicationException("Another instance");
 
 			theEngine = this;
@@ -401,7 +401,10 @@ namespace Renbelix.Core
             else
                 CreateChannel(ref _remotingChannel, "ServerPipe");
 
-            return Activator.GetObject(typeof(Entity), uri) as Entity;
+            // Mono casts the proxy of a well-known object only to the class it was made for, so the
+            // entity is asked for its reference, whose proxy knows the entity's own class
+            Entity entity = Activator.GetObject(typeof(Entity), uri) as Entity;
+            return RemotingServices.Unmarshal(entity.CreateObjRef(typeof(Entity))) as Entity;
         }
 		#endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Security.Principal;
 
@@ -14,6 +15,8 @@ namespace Renbelix.Core
         InstanceType type;
         Mutex userMutex;
         Mutex appMutex;
+        FileStream userFile;
+        FileStream appFile;
         bool userPrimary = false;
         bool appPrimary = false;
 
@@ -35,6 +38,7 @@ namespace Renbelix.Core
                     // Ownership is granted only if this call creates the mutex, so userPrimary
                     // also tells whether this thread owns it.
                     userMutex = new Mutex(true, UserMutexName, out userPrimary);
+                    userPrimary = LockFile(userPrimary, UserMutexName, ref userMutex, ref userFile);
                 }
 
                 catch
@@ -49,6 +53,7 @@ namespace Renbelix.Core
                 try
                 {
                     appMutex = new Mutex(true, AppMutexName, out appPrimary);
+                    appPrimary = LockFile(appPrimary, AppMutexName, ref appMutex, ref appFile);
                 }
 
                 catch
@@ -93,6 +98,15 @@ namespace Renbelix.Core
                     }
 
                     mutex.Close();
+
+                    // Under Mono the mutex shows only the holders in this process; a holder in
+                    // another process shows in the lock file.
+                    if (anyExist && Environment.OSVersion.Platform == PlatformID.Unix)
+                    {
+                        FileStream file = OpenLockFile(GetMutexName(appName));
+                        anyExist = file != null;
+                        if (file != null) file.Close();
+                    }
                 }
             }
 
@@ -121,6 +135,7 @@ namespace Renbelix.Core
                     try
                     {
                         appMutex = new Mutex(true, AppMutexName, out appPrimary);
+                        appPrimary = LockFile(appPrimary, AppMutexName, ref appMutex, ref appFile);
                     }
 
                     catch
@@ -138,7 +153,7 @@ namespace Renbelix.Core
                 {
                     try
                     {
-                        appPrimary = appMutex.WaitOne(1000, false);
+                        appPrimary = LockFile(appMutex.WaitOne(1000, false), AppMutexName, ref appMutex, ref appFile);
                     }
 
                     catch
@@ -186,6 +201,13 @@ namespace Renbelix.Core
                 appMutex = null;
             }
 
+            // Closing a lock file frees its lock for other processes
+            if (appFile != null)
+            {
+                appFile.Close();
+                appFile = null;
+            }
+
             // Release the mutex
             if (userMutex != null)
             {
@@ -208,6 +230,12 @@ namespace Renbelix.Core
                 }
 
                 userMutex = null;
+            }
+
+            if (userFile != null)
+            {
+                userFile.Close();
+                userFile = null;
             }
         }
 
@@ -270,6 +298,53 @@ namespace Renbelix.Core
             get
             {
                 return GetMutexName(appName);
+            }
+        }
+
+        /// <summary>
+        /// Under Mono a named mutex is seen by its own process only, so on Unix an owned mutex
+        /// counts as held only while this process also locks the lock file of its name, which
+        /// every process sees and which the system frees when the process ends. When another
+        /// process holds that file, the mutex is released and closed.
+        /// </summary>
+        static bool LockFile(bool owned, string name, ref Mutex mutex, ref FileStream file)
+        {
+            if (!owned || Environment.OSVersion.Platform != PlatformID.Unix)
+            {
+                return owned;
+            }
+
+            file = OpenLockFile(name);
+            if (file == null)
+            {
+                mutex.ReleaseMutex();
+                mutex.Close();
+                mutex = null;
+            }
+
+            return file != null;
+        }
+
+        /// <summary>
+        /// Opens and locks the lock file in the temp folder for the named mutex; null when
+        /// another process holds it.
+        /// </summary>
+        static FileStream OpenLockFile(string name)
+        {
+            FileStream file = null;
+
+            try
+            {
+                file = new FileStream(Path.Combine(Path.GetTempPath(), name.Replace('\\', '.') + ".lock"),
+                    FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                file.Lock(0, 1);
+                return file;
+            }
+
+            catch
+            {
+                if (file != null) file.Close();
+                return null;
             }
         }
 

@@ -160,7 +160,7 @@ namespace Renbelix.Core
 			Invoke(method, null, delay);
 		}
 
-		public static void Invoke(Delegate method, object[] args)
+		public static void Invoke(Delegate method, params object[] args)
 		{
 			Invoke(method, args, 0);
 		}
@@ -176,7 +176,7 @@ namespace Renbelix.Core
 
 		// Fire an event
 
-		public static void FireRemoteEvent(object source, string eventName, Delegate eventDel, object[] args)
+		public static void FireRemoteEvent(object source, string eventName, Delegate eventDel, params object[] args)
 		{
 			if ( eventDel != null )
 			{

@@ -1,11 +1,13 @@
 using System;
 using System.Threading;
 using System.Collections;
-using Log = Renbelix.Core.Tracer;
 using Renbelix.Core;
 
 namespace Renbelix.Core.Eventing
 {
+    // Declared here, as outside the namespace the class Renbelix.Core.Log would hide it
+    using Log = Renbelix.Core.Tracer;
+
     /// <summary>
     /// Client side of remote events: polls its proxy on a background thread and invokes the handler
     /// registered under each event's binding ID.

@@ -2,13 +2,14 @@ using System;
 using System.Collections;
 using System.Runtime.Remoting.Lifetime;
 
-using Log = Renbelix.Core.Tracer;
-
 using Renbelix.Core;
 using Renbelix.Core.Eventing;
 
 namespace Renbelix.Core.Eventing
 {
+    // Declared here, as outside the namespace the class Renbelix.Core.Log would hide it
+    using Log = Renbelix.Core.Tracer;
+
     /// <summary>
     /// Per-client server-side queue: bindings post events here and the client drains them with
     /// GetEvents.

@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Renbelix.Util
+{
+	/// <summary>
+	/// Other forms of file system paths.
+	/// </summary>
+	public class PathUtil
+	{
+		private const string LongPrefix = @"\\?\";
+
+		[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+		private static extern int GetShortPathName(string longPath, StringBuilder shortPath, int size);
+
+		/// <summary>
+		/// The short (8.3) form of a local path, which keeps a path past the 260-character limit
+		/// usable. Where there is none, as on Unix file systems, the path itself.
+		/// </summary>
+		public static string GetShortPath(string path)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				return path;
+
+			StringBuilder shortPath = new StringBuilder(LongPrefix.Length + path.Length + 1);
+			int length = GetShortPathName(LongPrefix + path, shortPath, shortPath.Capacity);
+			if (length <= 0 || length >= shortPath.Capacity)
+				return path;
+
+			return shortPath.ToString().Substring(LongPrefix.Length);
+		}
+	}
+}
