@@ -1,0 +1,37 @@
+// Stand-in for Janus.Windows.Common.Layouts' JanusLayoutReference and its collection: an object
+// (an image) that a grid layout string refers to by name. They are kept with the layout.
+using System.Collections;
+
+namespace Janus.Windows.Common.Layouts
+{
+	public class JanusLayoutReference
+	{
+		public readonly string Name;
+		public readonly object Instance;
+
+		public JanusLayoutReference(string name, object instance)
+		{
+			Name = name;
+			Instance = instance;
+		}
+	}
+
+	public class JanusLayoutReferenceCollection : CollectionBase
+	{
+		public JanusLayoutReference this[int index]
+		{
+			get { return (JanusLayoutReference)List[index]; }
+		}
+
+		public int Add(JanusLayoutReference reference)
+		{
+			return List.Add(reference);
+		}
+
+		public void AddRange(JanusLayoutReference[] references)
+		{
+			foreach (JanusLayoutReference reference in references)
+				Add(reference);
+		}
+	}
+}
