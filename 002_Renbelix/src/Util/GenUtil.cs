@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Renbelix.Util
 {
@@ -13,6 +14,24 @@ namespace Renbelix.Util
 		public static bool IsNetfx11SP1Installed()
 		{
 			return Environment.Version >= new Version(1, 1, 4322, 2032);
+		}
+
+		/// <summary>
+		/// This computer's offset from GMT now, daylight saving included, as "GMT+hh:mm" or
+		/// "GMT-hh:mm".
+		/// </summary>
+		public static string GetLocalGmtOffsetString()
+		{
+			TimeSpan offset = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now);
+			return String.Format("GMT{0}{1:00}:{2:00}", offset < TimeSpan.Zero ? "-" : "+", Math.Abs(offset.Hours), Math.Abs(offset.Minutes));
+		}
+
+		/// <summary>
+		/// Whether the disk with this root (a drive such as "E:\", or "/") is there now.
+		/// </summary>
+		public static bool DiskExist(string root)
+		{
+			return Directory.Exists(root);
 		}
 	}
 }

@@ -7,7 +7,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using Renbelix.Core.Eventing;
 using Renbelix.Core;
-using Renbelix.Proto.Sync;
 using Renbelix.Util;
 using Microsoft.Win32;
 
