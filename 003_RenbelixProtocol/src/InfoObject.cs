@@ -11,7 +11,7 @@ namespace Renbelix.Protocol
 	public class InfoObject
 	{
 		// Object identifier
-		private readonly string _id;
+		private string _id;
 		/// <summary>
 		/// Defaults to InfoAction.None only through the id constructors. The Hashtable constructor
 		/// leaves it at the enum's zero value unless the table carries an "action" key.
@@ -30,8 +30,8 @@ namespace Renbelix.Protocol
 		/// </summary>
 		protected InfoObject(string idValue)
 		{
-			// The id is fixed here for the object's lifetime. Equals and GetHashCode both rely on
-			// it, so an object used as a hashtable key keeps its slot.
+			// Only the indexer changes the id later. Equals and GetHashCode both rely on it, so it
+			// must not change while the object is a hashtable key.
 			this._id = idValue;
 
 			_action = InfoAction.None;
@@ -167,6 +167,23 @@ namespace Renbelix.Protocol
 
 
 		/// <summary>
+		/// Sets a value by its key in the hashtable form: "id" sets the ID, any other key the
+		/// property that travels under it.
+		/// </summary>
+		public object this[string key]
+		{
+			set
+			{
+				if(key == "id")
+					_id = (string)value;
+				foreach (PropertyInfo infoProperty in this.GetType().GetProperties())
+					foreach (InfoPropertyAttribute att in infoProperty.GetCustomAttributes(typeof(InfoPropertyAttribute), true))
+						if(att.Key == key)
+							infoProperty.SetValue(this, infoProperty.PropertyType.IsEnum ? Enum.Parse(infoProperty.PropertyType, value.ToString()) : value, null);
+			}
+		}
+
+		/// <summary>
 		/// Gets the ID of the current object.
 		/// </summary>
 		public virtual string ID { get { return _id; } }
@@ -292,6 +309,16 @@ namespace Renbelix.Protocol
 		/// Withdraws the alert of the same id.
 		/// </summary>
 		Clear = 4,
+		/// <summary>
+		/// One alert per class, replaced when posted again.
+		/// </summary>
+		Class = Assert,
+		Singleton = Assert,
+		/// <summary>
+		/// A subscription's drive went missing, or came back (which withdraws that alert).
+		/// </summary>
+		UndetectedDrive = Assert,
+		NewDrive = Clear,
 	}
 
 	/// <summary>

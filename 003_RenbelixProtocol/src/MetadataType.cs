@@ -8,5 +8,7 @@ namespace Renbelix.Protocol
 		None = 0,
 		FileThumbnail = 1,
 		FilePreview = 2,
+		Thumbnail = FileThumbnail,
+		Preview = FilePreview,
 	}
 }

@@ -525,5 +525,9 @@ namespace Renbelix.Protocol
 		/// Indicates a file was renamed
 		/// </summary>
 		Rename = 6,
+		/// <summary>
+		/// Indicates the file could not be read
+		/// </summary>
+		Error = 7,
 	}
 }

@@ -14,6 +14,7 @@ namespace Renbelix.Protocol
 		ReadFile = 0x08,
 		ViewFile = 0x10,
 		DownloadFullImage = 0x20,
+		List = 0x40,
 		RemoteAccess = 0x80,
 		AssignPerm = 0x100,
 		RevokePerm = 0x200,
@@ -23,9 +24,14 @@ namespace Renbelix.Protocol
 		PurgeMonitor = 0x00080000,
 		AssignRemote = 0x00100000,
 		AssignRenbelix = 0x00200000,
+		Owner = 0x00400000,
+		CreatorAdmin = 0x00800000,
+		EveryoneWrite = 0x01000000,
 
 		// masks
 		AllFile = 0xFF,
+		Read = ReadFile,
+		Write = AddFile | RemoveFile | EditFile,
 
 		None = 0x00,
 		/// <summary>

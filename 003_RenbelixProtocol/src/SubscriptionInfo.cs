@@ -9,6 +9,7 @@ namespace Renbelix.Protocol
 	{
 		None = 0,
 		Add = 1,
+		Create = Add,
 		Modify = 2,
 		Update = Modify,
 		Delete = 3,
@@ -25,19 +26,34 @@ namespace Renbelix.Protocol
 		RemoteShare = 2,
 		MappedShare = 3,
 		Temporary = 4,
+		/// <summary>
+		/// The share of a monitor itself, which its backup subscription uploads into.
+		/// </summary>
+		Internal = LocalBackup,
+		/// <summary>
+		/// A share of one folder inside a monitor.
+		/// </summary>
+		Folder = LocalShare,
 	}
 
 	/// <summary>
 	/// Subscription is zero, so it can never be tested as a set bit; compare for equality instead.
+	/// Master and Backup are the owner's subscription, whose folder is watched and uploaded; Copy
+	/// and Restore only receive files; a Sync folder is filled first and then kept in step. A
+	/// Watch subscription watches a folder that it may not yet see the share of; an Archive is
+	/// kept but no longer backed up.
 	/// </summary>
 	[Flags]
-	public enum SubscriptionType { Subscription = 0, DownloadOnly = 1, DownloadFirst = 2};
+	public enum SubscriptionType { Subscription = 0, DownloadOnly = 1, DownloadFirst = 2,
+		Master = Subscription, Backup = Subscription, Copy = DownloadOnly, Restore = DownloadOnly,
+		Sync = DownloadFirst, Watch = 4, Archive = 8};
 
 	/// <summary>
-	/// Suspended is zero, meaning no Active bit is set.
+	/// Suspended is zero, meaning no Active bit is set. Pending is a new subscription that waits
+	/// for its first synchronization.
 	/// </summary>
 	[Flags]
-	public enum SubscriptionState { Suspended = 0, Active = 1};
+	public enum SubscriptionState { Suspended = 0, Active = 1, Activated = Active, Pending = 2};
 
 	public enum RestoreType
 	{

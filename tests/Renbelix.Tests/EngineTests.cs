@@ -16,6 +16,7 @@ namespace Renbelix.Tests
 	/// Each test runs the engine of one program (the process holds one engine at a time) in a
 	/// data folder of its own.
 	/// </summary>
+	[Collection("Engine")]
 	public class EngineTests : IDisposable
 	{
 		static readonly string App = SecondProcess.App;

@@ -97,6 +97,10 @@ namespace Renbelix.Util
 				
 				if (this.Parent == Root)
 				{
+					// On Unix the empty part before the first '/' of a rooted path gives the "\"
+					// child, which stands for the root "/" there.
+					if (this.Name == "\\" && Path.DirectorySeparatorChar == '/')
+						return "/";
 					return this.Name + Path.DirectorySeparatorChar;
 				}
 				

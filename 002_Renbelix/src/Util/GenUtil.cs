@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Renbelix.Util
 {
@@ -13,6 +14,14 @@ namespace Renbelix.Util
 		public static bool IsNetfx11SP1Installed()
 		{
 			return Environment.Version >= new Version(1, 1, 4322, 2032);
+		}
+
+		/// <summary>
+		/// Whether the drive with this root (such as "E:\") is there.
+		/// </summary>
+		public static bool DiskExist(string root)
+		{
+			return root != null && root.Length > 0 && Directory.Exists(root);
 		}
 	}
 }

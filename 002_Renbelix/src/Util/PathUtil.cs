@@ -14,6 +14,9 @@ namespace Renbelix.Util
 		[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
 		private static extern int GetShortPathName(string longPath, StringBuilder shortPath, int size);
 
+		[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+		private static extern int GetLongPathName(string shortPath, StringBuilder longPath, int size);
+
 		/// <summary>
 		/// The short (8.3) form of a local path, which keeps a path past the 260-character limit
 		/// usable. Where there is none, as on Unix file systems, the path itself.
@@ -29,6 +32,23 @@ namespace Renbelix.Util
 				return path;
 
 			return shortPath.ToString().Substring(LongPrefix.Length);
+		}
+
+		/// <summary>
+		/// The long form of a path that may hold short (8.3) names. Where there is none, as on Unix
+		/// file systems or for a path that doesn't exist, the path itself.
+		/// </summary>
+		public static string GetLongPath(string path)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				return path;
+
+			StringBuilder longPath = new StringBuilder(LongPrefix.Length + 32768);
+			int length = GetLongPathName(LongPrefix + path, longPath, longPath.Capacity);
+			if (length <= 0 || length >= longPath.Capacity)
+				return path;
+
+			return longPath.ToString().Substring(LongPrefix.Length);
 		}
 	}
 }

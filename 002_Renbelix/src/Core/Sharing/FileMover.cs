@@ -3,16 +3,9 @@ using System.Collections;
 using System.IO;
 using System.ServiceProcess;
 using System.Threading;
-using Renbelix.SecondOpinion.Cloning;
 using System.Xml.Serialization;
 
-using Renbelix.Ace.Windows;
-using Renbelix.Cc;
-using Renbelix.Ext;
-using Renbelix.Ext.Collections;
 using Renbelix.Protocol;
-using Renbelix.Services;
-using Renbelix.Config;
 using Renbelix.Core.Eventing;
 using Renbelix.Util;
 using Renbelix.Core.Activity;
@@ -663,7 +656,7 @@ namespace Renbelix.Core.Sharing
 				
 				// If the monitoring level is none, don't bother trying . It won't create a temp, so we'll never know if it's accessible or not.
 				// Also, don't try if it's a temporary file, since we won't be watching that file yet.
-				if (w.State != Monitoring.MonitorLevel.None && !w.StartedTemp && !w.VolumeMissing) 
+				if (w.State != WatchState.None && !w.StartedTemp && !w.VolumeMissing) 
 				{
 					try 
 					{

@@ -8,7 +8,6 @@ using System.Runtime.Remoting;
 using System.Threading;
 using Renbelix.Core;
 using Renbelix.Core.Activity;
-using Renbelix.Core.Config;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Notification;
 using Renbelix.Core.Server;
@@ -1175,7 +1174,7 @@ namespace Renbelix.Core.Sharing {
 			// lookup and the leading-slash trim.
 			if ("EC8EBDA0-93D7-4A02-9C28-AB6214CBA031" == relpath)
 			{
-				FileOp fileOp = FileOp.Download(subscriptionId, liaisonUrl, fileAttributes, relpath);
+				FileOp fileOp = FileOp.Download(relpath, liaisonUrl, fileAttributes, subscriptionId);
 				this.mover.QueueFileOp(fileOp);
 			}
 			else

@@ -12,7 +12,7 @@ using Renbelix.Core.Activity;
 
 namespace Renbelix.Core.Sharing {
 	public delegate void MonEventHandler(Monitor monitor, MonEvents monEvent);
-	public enum MonEvents { Attach=0, Detach, Close, Stop, Start, Create, Delete };
+	public enum MonEvents { Attach=0, Detach, Close, Stop, Start, Create, Delete, Add = Create };
 
 	/// <summary>
 	/// Remotable monitor for one watched folder. It owns its subscription list and raises MonEvents

@@ -1,6 +1,5 @@
 using System;
 using Renbelix.Win32;
-using Renbelix.Util.Diagnostic;
 using Renbelix.Util.Statistics;
 using Renbelix.Core.Health;
 

@@ -20,7 +20,6 @@ using Renbelix.Core.Sync;
 using Renbelix.Protocol;
 using Renbelix.Util;
 using Renbelix.Util.Images;
-using Renbelix.Util.Remoting;
 
 namespace Renbelix.Core.Sharing
 {
@@ -184,7 +183,7 @@ namespace Renbelix.Core.Sharing
 		internal void StartWatching ()
 		{
 			// watch any master or backup; destroying old one if necessary
-			if (Type!=SubscriptionType.Copy && ((shareInfo.SharePermission & (SharePermissions.Read|SharePermissions.Write))!=0))
+			if (Type!=SubscriptionType.Copy && ((shareInfo.SharePermission & (SharePermission.Read|SharePermission.Write))!=0))
 			{
 				lock (locker)
 				{
@@ -216,7 +215,7 @@ namespace Renbelix.Core.Sharing
 		/// </summary>
 		internal void Attach ()
 		{
-			if ((Type!=SubscriptionType.Copy) && ((shareInfo.SharePermission & (SharePermissions.Read|SharePermissions.Write))!=0))
+			if ((Type!=SubscriptionType.Copy) && ((shareInfo.SharePermission & (SharePermission.Read|SharePermission.Write))!=0))
 			{
 				lock (locker)
 				{
@@ -313,7 +312,7 @@ namespace Renbelix.Core.Sharing
 
 		public bool IsWatched
 		{
-			get { return Type==SubscriptionType.Master && (shareInfo.SharePermission & SharePermissions.Write)!=0 && _info.State!=SubscriptionState.Suspended; }
+			get { return Type==SubscriptionType.Master && (shareInfo.SharePermission & SharePermission.Write)!=0 && _info.State!=SubscriptionState.Suspended; }
 		}
 
 		public Watch Watch { get {return _watch; } }
@@ -367,7 +366,7 @@ namespace Renbelix.Core.Sharing
 				int unsynchCount = 0;
 				// TryEnter skips a watch that another thread holds rather than waiting for it;
 				// that pass then reports 0 unsynched.
-				if (Watch!=null && Monitor.TryEnter(Watch))
+				if (Watch!=null && System.Threading.Monitor.TryEnter(Watch))
 				{
 					try
 					{
@@ -395,7 +394,7 @@ namespace Renbelix.Core.Sharing
 					catch (Exception e) {Engine.GetEngine().UnexpectedException (e);}
 					finally
 					{
-						Monitor.Exit (Watch);
+						System.Threading.Monitor.Exit (Watch);
 					}
 				}
 				return unsynchCount;

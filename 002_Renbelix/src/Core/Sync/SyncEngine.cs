@@ -10,7 +10,6 @@ using com.db4o;
 using com.db4o.config;
 
 using Renbelix.Core.Sync;
-using Renbelix.Protocol.Collections;
 using Renbelix.Util;
 
 namespace Renbelix.Core.Sync

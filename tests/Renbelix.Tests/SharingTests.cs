@@ -1,0 +1,109 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Renbelix.Core.Sharing;
+using Renbelix.Core.Sharing.Filters;
+using Renbelix.Util;
+using Xunit;
+
+namespace Renbelix.Tests
+{
+	public class SharingTests
+	{
+		/// <summary>
+		/// FileSharing.TestMonitor's own test of a folder (FileSharing itself needs the server side)
+		/// </summary>
+		static MonitorStanding TestMonitor(string path)
+		{
+			MonitorStanding standing = new MonitorStanding();
+			standing.Backup = FileTest.CheckAllowedBackup(new FileSystemItem(path), null, null);
+			return standing;
+		}
+
+		[Fact]
+		public void BackupCriteriaRefuseWhatTheyRuleOutAndAllowAPlainFolder()
+		{
+			string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "criteria." + Guid.NewGuid().ToString("N"));
+			try
+			{
+				Assert.True(TestMonitor(Directory.CreateDirectory(Path.Combine(root, "Documents")).FullName).Success);
+				Assert.Equal(BackupReason.DisallowedDirectoryName, TestMonitor(Directory.CreateDirectory(Path.Combine(root, "Temp")).FullName).Backup.Reason);
+				Assert.Equal("BackupCriteria.HiddenType", TestMonitor(Directory.CreateDirectory(Path.Combine(root, ".hidden")).FullName).Backup.ResourceName);
+				Assert.Equal(BackupReason.DoesNotExist, TestMonitor(Path.Combine(root, "gone")).Backup.Reason);
+
+				string temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), SecondProcess.App + ".criteria")).FullName;
+				BackupStanding inTemp = TestMonitor(temp).Backup;
+				Assert.Equal(BackupReason.DisallowedPath, inTemp.Reason);
+				Assert.Equal("BackupCriteria.DisallowedPath", inTemp.ResourceName);
+			}
+			finally
+			{
+				Directory.Delete(root, true);
+			}
+		}
+
+		[Fact]
+		public void FileOpUploadsAndDownloadsTheBytesOverHttp()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add(url);
+			listener.Start();
+
+			byte[] bytes = new byte[300000];
+			new Random(1).NextBytes(bytes);
+			MemoryStream received = new MemoryStream();
+			Thread server = new Thread(delegate()
+			{
+				HttpListenerContext up = listener.GetContext();
+				up.Request.InputStream.CopyTo(received);
+				up.Response.Close();
+				HttpListenerContext down = listener.GetContext();
+				down.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				down.Response.Close();
+				HttpListenerContext missing = listener.GetContext();
+				missing.Response.StatusCode = 404;
+				missing.Response.Close();
+			});
+			server.Start();
+
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), SecondProcess.App + ".fileop")).FullName;
+			string local = Path.Combine(folder, "up.bin"), copy = Path.Combine(folder, "down.bin");
+			File.WriteAllBytes(local, bytes);
+			FileOp upload = FileOp.Upload(local, url + "liaison/1", "sub");
+			upload.Run(new MoverStats());
+			Assert.Equal(FileOp.State.Uploaded, upload.CurrentState);
+			Assert.Equal(bytes, received.ToArray());
+
+			Hashtable attributes = new Hashtable();
+			attributes["lastAccessTime"] = 1000000000;
+			FileOp download = FileOp.Download(copy, url + "liaison/2", attributes, "sub");
+			bool succeeded = false;
+			download.SuccessEvent += delegate { succeeded = true; };
+			download.Run(new MoverStats());
+			Assert.Equal(FileOp.State.Added, download.CurrentState);
+			Assert.True(succeeded);
+			Assert.Equal(bytes, File.ReadAllBytes(copy));
+			Assert.Equal(new DateTime(2001, 9, 9, 1, 46, 40), File.GetLastWriteTimeUtc(copy));
+
+			// a failed download leaves the local file as it was
+			FileOp failed = FileOp.Download(copy, url + "liaison/3", null, "sub");
+			bool network = false;
+			failed.NetworkError += delegate(FileOp op, Exception ex, bool isNetwork) { network = isNetwork; };
+			failed.Run(new MoverStats());
+			Assert.Equal(FileOp.State.Failed, failed.CurrentState);
+			Assert.True(network);
+			Assert.Equal(bytes, File.ReadAllBytes(copy));
+			Assert.Equal(2, Directory.GetFiles(folder).Length);
+
+			server.Join();
+			listener.Stop();
+		}
+	}
+}
