@@ -303,7 +303,7 @@ namespace Renbelix.Core.Sync
 				WatchedFile file = syncState.LookupFile(p);
 				if(file != null)
 					FileGone(file);
-				else
+				else if(syncState.LookupFolder(p) != null)
 					Scan();		// a folder went; the scan finds what was in it
 			}
 		}
