@@ -27,11 +27,11 @@ namespace Renbelix.Util
 		}
 
 		/// <summary>
-		/// Whether the disk with this root (a drive such as "E:\", or "/") is there now.
+		/// Whether the drive with this root (such as "E:\") is there.
 		/// </summary>
 		public static bool DiskExist(string root)
 		{
-			return Directory.Exists(root);
+			return root != null && root.Length > 0 && Directory.Exists(root);
 		}
 	}
 }

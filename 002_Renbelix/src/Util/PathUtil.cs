@@ -35,15 +35,15 @@ namespace Renbelix.Util
 		}
 
 		/// <summary>
-		/// The long form of a local path, each short (8.3) name spelled out. Where there is none,
-		/// as on Unix file systems, or the path does not exist, the path itself.
+		/// The long form of a path that may hold short (8.3) names. Where there is none, as on Unix
+		/// file systems or for a path that doesn't exist, the path itself.
 		/// </summary>
 		public static string GetLongPath(string path)
 		{
 			if (Environment.OSVersion.Platform == PlatformID.Unix)
 				return path;
 
-			StringBuilder longPath = new StringBuilder(32768);
+			StringBuilder longPath = new StringBuilder(LongPrefix.Length + 32768);
 			int length = GetLongPathName(LongPrefix + path, longPath, longPath.Capacity);
 			if (length <= 0 || length >= longPath.Capacity)
 				return path;
