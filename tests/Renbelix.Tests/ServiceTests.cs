@@ -2,25 +2,54 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
+using System.Threading;
+using Renbelix.Core;
+using Renbelix.Core.Server;
+using Renbelix.Stubs;
 using Xunit;
 
 namespace Renbelix.Tests
 {
+	[Collection("Engine")]
 	public class ServiceTests
 	{
+		static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Renbelix");
+
 		[Fact]
-		public void StarterStartsAndStopsTheService()
+		public void StarterStartsTheServiceWhichFindsTheApplianceAndStopsIt()
 		{
+			Appliance appliance = new Appliance("S0011223344BB", "Attic", 0, TextWriter.Null);
+			new Thread(appliance.Run) { IsBackground = true }.Start();
+			Config config = new Config(Path.Combine(Folder, "Renbelix.Service.config"));
+			config.Set("Discovery.Address", "127.0.0.1");
+			config.Set("Discovery.Port", appliance.Port);
+			config.Set("ConnectionManager.Selected", "");
+			string log = Path.Combine(Folder, "Renbelix.Service.Events.log");
+			long logged = File.Exists(log) ? new FileInfo(log).Length : 0;
+
 			ServiceController service = new ServiceController("Renbelix.Service");
 			try
 			{
 				Starter("Start");
 				service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
+				ConnectionManager manager = null;
+				for (int i = 0; i < 300 && (manager == null || manager.State != ConnectState.NeedLicense); i++)
+				{
+					Thread.Sleep(100);
+					try { manager = (ConnectionManager)Engine.GetProcessEntity("Renbelix.Service", "ConnectionManager"); }
+					catch (Exception) { }
+				}
+				Assert.Equal(ConnectState.NeedLicense, manager.State);
+				Assert.Equal("Attic", manager.Selected.Info.HumanName);
+				Assert.Contains(">Started<", LogSince(log, logged));
+
 				Starter("Stop");
 				service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));
+				Assert.Contains(">Shutdown: Service stopped<", LogSince(log, logged));
 			}
 			finally
 			{
+				appliance.Close();
 				// Whatever failed, the service does not outlive the test
 				service.Refresh();
 				if (service.Status != ServiceControllerStatus.Stopped && service.Status != ServiceControllerStatus.StopPending)
@@ -29,6 +58,15 @@ namespace Renbelix.Tests
 					service.Stop();
 				}
 				service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));
+			}
+		}
+
+		static string LogSince(string log, long offset)
+		{
+			using (FileStream stream = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			{
+				stream.Seek(offset, SeekOrigin.Begin);
+				return new StreamReader(stream).ReadToEnd();
 			}
 		}
 
