@@ -1728,7 +1728,7 @@ namespace Renbelix.Client
 			root.DiscoveryNode.UpgradeManager.NotificationShownOn = DateTime.Now;
 			if (upgradeDialog.UserAction == UpgradeAction.UpgradeNow)
 				root.DiscoveryNode.DoUpgrade();
-			else if (upgradeDialog.UserAction == UpgradeAction.Remind)
+			else if (upgradeDialog.UserAction == UpgradeAction.RemindLater)
 				root.DiscoveryNode.UpgradeManager.DeferUpgradeNotification( 
 					Engine.GetEngine().Config.Get("UpgradeNotification.HoursToDelayReminder", 168));
 			upgradeDialog = null;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Renbelix.Core;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core.Sharing;
 using Renbelix.Protocol;
 using Renbelix.Res;

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using Renbelix.Core;
 using Renbelix.Core.Eventing;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core.Notification;
 using Renbelix.Core.Server;
 using Renbelix.Res;

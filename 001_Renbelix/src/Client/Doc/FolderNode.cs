@@ -97,7 +97,7 @@ namespace Renbelix.Client.Doc
 		{
 			try
 			{
-                Monitor.SaveFolderAs(Session, ShareNode.ShareID, Relpath, Path.Combine(path, DisplayName));
+                Monitor.SaveFolderAs(Session, ShareNode.ShareID, Relpath, System.IO.Path.Combine(path, DisplayName));
 			}
 			catch (Exception x)
 			{

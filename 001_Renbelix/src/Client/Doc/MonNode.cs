@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;	// for FontStyle
 using System.IO;
-using Renbelix.Client.Doc.Tree;
 using Renbelix.Core;
 using Renbelix.Core.Sharing;
 using Renbelix.Protocol;
@@ -65,6 +64,18 @@ namespace Renbelix.Client.Doc
 		///<summary>Local save</summary>
 		public virtual void SaveTo(string path)
 		{}
+		///<summary>Bring this deleted file or folder back on the appliance</summary>
+		public virtual void Undelete()
+		{
+			try
+			{
+				Session.Undelete(ShareNode.ShareID, Relpath);
+			}
+			catch(Exception ex)
+			{
+				Engine.GetEngine().UnexpectedException(ex);
+			}
+		}
 
         /// <summary>
         /// Updates the color of the node and of all the children.  This is useful for updating child
@@ -275,7 +286,7 @@ namespace Renbelix.Client.Doc
 		///<summary>Save this file to local box</summary>
 		public override void SaveTo(string path)
 		{
-			SaveAs(Path.Combine(path, Name));
+			SaveAs(System.IO.Path.Combine(path, Name));
 		}
 	
 		///<summary>Save to an exact file name on the local client</summary>

@@ -1,7 +1,7 @@
 using System.Drawing;
 using Renbelix.Core;
 using Renbelix.Core.Sharing;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Metadata;
 using Renbelix.Util;

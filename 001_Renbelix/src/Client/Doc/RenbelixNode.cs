@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections;
 using Renbelix.Core;
 using Renbelix.Core.Sharing;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core.Notification;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Server;

@@ -4,7 +4,7 @@ namespace Renbelix.Client.Doc {
   using System.Windows.Forms;
   using Renbelix;
   using Renbelix.Core;
-  using Renbelix.Core.Invoker;
+  using static Renbelix.Core.Invoker;
   using Renbelix.Core.Eventing;
   using Renbelix.Channels.Pipe;
   using Renbelix.Protocol;
@@ -16,6 +16,22 @@ namespace Renbelix.Client.Doc {
 
     public delegate void ShowBalloonHandler(AlertNode alert, int msTimeout);
     public delegate void CommandHandler(string command);
+
+    // Command names, as the navigator's task items are named
+    public const string CMD_RENBELIX_GROUP = "renbelixGroup";
+    public const string CMD_RENBELIX_DISCONNECT = "renbelixDisconnect";
+    public const string CMD_RENBELIX_PROPERTIES = "renbelixProperties";
+    public const string CMD_RENBELIX_PASSWORD = "renbelixPassword";
+    public const string CMD_RENBELIX_CONFIGWIZ = "renbelixConfigWiz";
+    public const string CMD_RENBELIX_RESCAN = "renbelixRescan";
+    public const string CMD_ALERT_GROUP = "alertGroup";
+    public const string CMD_ALERT_VIEW = "alertView";
+    public const string CMD_ALERT_DISMISS = "alertDismiss";
+    public const string CMD_ALERT_DISMISS_SELECTED = "alertDismissSelected";
+    public const string CMD_ALERT_DISMISS_ALL = "alertDismissAll";
+    public const string CMD_ALERT_DISABLE = "alertDisable";
+    public const string CMD_ALERT_ENABLE = "alertEnable";
+    public const string CMD_WELCOME_RENBELIX = "welcomeRenbelix";
 
     //------------------
     // Public interface

@@ -34,7 +34,7 @@ namespace Renbelix.Client.Doc {
       if (ServiceState==ServiceState.ServiceRunning) {
         // The service log path comes from the service's own entity, which can only be reached
         // while it is running, so in any other state nothing happens.
-        string filename = String.Format("\"{0}\"", GetServiceEntity("Watcher").Engine.LogFilename);
+        string filename = String.Format("\"{0}\"", GetServiceEntity("ConnectionManager").Engine.LogFilename);
         Process.Start("notepad.exe", filename);
       }
     }

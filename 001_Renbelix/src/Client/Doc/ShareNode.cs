@@ -482,7 +482,7 @@ namespace Renbelix.Client.Doc
 					if (0 < this.Monitor.Subscriptions.Length)
 					{
 						this.LocalPath = 
-							Path.Combine(this.Monitor.Subscriptions[0].LocalPath, this.ShareInfo.Relpath.Replace("/", "\\"));
+							System.IO.Path.Combine(this.Monitor.Subscriptions[0].LocalPath, this.ShareInfo.Relpath.Replace("/", "\\"));
 					}
 					else
 					{

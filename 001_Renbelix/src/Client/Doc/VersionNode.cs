@@ -72,7 +72,7 @@ namespace Renbelix.Client.Doc
 
 		public override void SaveTo(string path)
 		{
-			this.SaveAs(Path.Combine(path, this.ParentFile.Name));
+			this.SaveAs(System.IO.Path.Combine(path, this.ParentFile.Name));
 		}
 
 		public void SaveAs(string filename)

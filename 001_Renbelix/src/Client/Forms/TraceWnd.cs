@@ -10,7 +10,7 @@ using System.IO;
 using System.Threading;
 
 using Renbelix.Core;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core.Eventing;
 
 namespace Renbelix.Client.Forms

@@ -285,7 +285,7 @@ public class ChildList : ListView {
         base.WndProc(ref msg);
     }
 
-    public void SetView(View view) {
+    public void SetView(System.Windows.Forms.View view) {
         this.View = view;
 
 		if (view == System.Windows.Forms.View.Details) {
@@ -471,7 +471,7 @@ public class ChildList : ListView {
 	/// <summary>
 	/// The view to restore when the population of the ChildList is complete.
 	/// </summary>
-	private View oldView = System.Windows.Forms.View.List;
+	private System.Windows.Forms.View oldView = System.Windows.Forms.View.List;
 
 	#endregion
 

@@ -5,7 +5,7 @@ using Renbelix.Client.Forms;
 using Renbelix.Client.Forms.Wizard.Controls;
 using Renbelix.Client.Util;
 using Renbelix.Core.Server;
-using Renbelix.Core.Invoker;
+using static Renbelix.Core.Invoker;
 using Renbelix.Core;
 using Renbelix.Res;
 

@@ -94,7 +94,7 @@ namespace Renbelix.Core.Eventing
 				// not change while its keys are enumerated.
 				foreach(Guid eventid in bindingMap.Keys)
 				{
-					if (Object.ReferenceEquals(bindingMap[eventid], target))
+					if (Object.ReferenceEquals(((Delegate)bindingMap[eventid]).Target, target))
 					{
 						removeThese.Add(eventid);
 					}

@@ -23,5 +23,12 @@ namespace Renbelix.Core.Eventing
 			return new EventProxy();
 		}
 
+		/// <summary>
+		/// This process's tracer, for a client to follow and steer over remoting.
+		/// </summary>
+		public Tracer GetTracer() {
+			return Tracer.GetTracer();
+		}
+
     }
 }

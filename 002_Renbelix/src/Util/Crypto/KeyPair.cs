@@ -5,24 +5,24 @@ namespace Renbelix.Util.Crypto
 	[Serializable]
 	public class KeyPair
 	{
-		private object first;
-		private object second;
+		private byte[] first;
+		private byte[] second;
 
 		#region constructors
 
-		public KeyPair(object first, object second)
+		public KeyPair(byte[] first, byte[] second)
 		{
 			this.first = first;
 			this.second = second;
 		}
 		#endregion constructors
 
-		public object First
+		public byte[] First
 		{
 			get {return this.first;}
 		}
 
-		public object Second
+		public byte[] Second
 		{
 			get {return this.second;}
 		}
