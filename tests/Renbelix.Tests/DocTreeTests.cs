@@ -40,7 +40,6 @@ namespace Renbelix.Tests
 		[Fact]
 		public void AChildListShowsANodesChildrenAsTheyComeChangeAndGo()
 		{
-			Display.Ensure();
 			ENode folder = new ENode(null, "folder");
 			ENode first = new ENode(folder, "first");
 			folder.AddChild(first);

@@ -5,7 +5,6 @@ using System.Threading;
 
 using Renbelix.Core;
 using Janus.Windows.GridEX;
-using Renbelix.Core.Configuration;
 using Janus.Windows.Common;
 
 using Renbelix.Client.Forms;

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using Renbelix.Client.Gui;
-using Renbelix.Client.Gui.Design;
-using Renbelix.Client.Gui.Widgets;
 using Renbelix.Core;
 using Renbelix.Core.Eventing;
 using static Renbelix.Core.Invoker;
@@ -14,7 +11,6 @@ using Renbelix.Core.Sharing.Filters;
 using Renbelix.Protocol;
 using Renbelix.Res;
 using Renbelix.Util;
-using Renbelix.XML;
 
 namespace Renbelix.Client.Doc
 {

@@ -3,7 +3,6 @@ using Renbelix.Core;
 using Renbelix.Core.Sharing;
 using static Renbelix.Core.Invoker;
 using Renbelix.Core.Eventing;
-using Renbelix.Core.Metadata;
 using Renbelix.Util;
 using Renbelix.Protocol;
 using Renbelix.Res;

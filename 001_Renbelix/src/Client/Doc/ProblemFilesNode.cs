@@ -2,7 +2,6 @@ using Renbelix.Core;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Notification;
 using Renbelix.Core.Sharing;
-using Renbelix.Core.UI;
 using Renbelix.Protocol;
 using Renbelix.Res;
 using Renbelix.Util;

@@ -1,6 +1,4 @@
 using Renbelix.Core;
-using Renbelix.Core.App;
-using Renbelix.Core.Client;
 using Renbelix.Util;
 
 namespace Renbelix.Client.Doc

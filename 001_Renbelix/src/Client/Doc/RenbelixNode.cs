@@ -8,10 +8,8 @@ using static Renbelix.Core.Invoker;
 using Renbelix.Core.Notification;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Server;
-using Renbelix.Core.Metadata;
 using Renbelix.Core.Health;
 using Renbelix.Util.Crypto;
-using Renbelix.Util.DataStructures;
 using Renbelix.Protocol;
 using Renbelix.Res;
 

@@ -8,17 +8,10 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using Renbelix;
-using Renbelix.IO;
-using Renbelix.Utility;
-using Renbelix.Net.Http;
-using Renbelix.Data.Mssql;
-using Renbelix.Client.Forms.Payment;
 
 
 
 
-using Renbelix.Client.Utility;
-using Renbelix.Client.Forms.USB;
 
 #endregion
 

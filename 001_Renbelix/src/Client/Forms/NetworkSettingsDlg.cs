@@ -2,10 +2,8 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Renbelix.Core.Configuration;
 using Renbelix.Core.Server;
 using Renbelix.Res;
-using Renbelix.Client.Gui.Util;
 
 namespace Renbelix.Client.Forms
 {

@@ -9,7 +9,6 @@ using Renbelix.Core;
 using Renbelix.Res;
 using Renbelix.Win32;
 using Renbelix.Protocol;
-using Renbelix.Util.Collections;
 
 namespace Renbelix.Client.Util
 {

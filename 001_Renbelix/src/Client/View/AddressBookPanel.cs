@@ -5,12 +5,10 @@ namespace Renbelix.Client.View
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using Janus.Windows.GridEX;
-	using Msn.Util;
 	using DevComponents.DotNetBar;
 	using Renbelix.Client.Doc;
 	using Renbelix.Client;
 	using Renbelix.Client.Forms;
-	using Renbelix.Client.Dlg;
 
 	/// <summary>
 	/// Summary description for AddressBookPanel.

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using Renbelix.Client.Commands;
 using Renbelix.Client.Doc;
 
 namespace Renbelix.Client.View

@@ -5,17 +5,9 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using Janus.Windows.GridEX;
 using Renbelix.Client.Doc;
-using Renbelix.Client.Men;
-using Renbelix.Client.Service;
 using Renbelix.Client.Util;
 using Renbelix.Core;
-using Renbelix.Core.Ser;
-using Renbelix.Opt;
-using Renbelix.Orc;
-using Renbelix.Parser;
 using Renbelix.Res;
-using Format=Renbelix.Lib.Format;
-using Renbelix.Client.UpdateClient;
 
 
 

@@ -12,8 +12,6 @@ using Renbelix.Client.Doc;
 using Renbelix.Client.Forms;
 using Renbelix.Client.Forms.Wizard.Panels;
 using Renbelix.Client.Forms.Wizard.Wizards;
-using Renbelix.Client.Web;
-using Renbelix.Client.WinForms.Controls;
 using Renbelix.Controls;
 using Renbelix.Core;
 using Renbelix.Core.Server;

@@ -10,9 +10,7 @@ using Renbelix.Client.Forms.Wizard.Util;
 using Renbelix.Client.Forms.Wizard.Panels;
 using Renbelix.Client.Doc;
 using Renbelix.Core;
-using Renbelix.Setup;
 using Renbelix.Res;
-using Renbelix.Genie;
 
 namespace Renbelix.Client.Forms.Wizard.Wizards
 {
