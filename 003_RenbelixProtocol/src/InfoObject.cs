@@ -319,6 +319,11 @@ namespace Renbelix.Protocol
 		/// </summary>
 		UndetectedDrive = Assert,
 		NewDrive = Clear,
+		/// <summary>
+		/// The client's own alerts, shown and never posted.
+		/// </summary>
+		Simple = Alert,
+		Modal = Alert,
 	}
 
 	/// <summary>

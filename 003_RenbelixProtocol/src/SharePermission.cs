@@ -33,6 +33,16 @@ namespace Renbelix.Protocol
 		Read = ReadFile,
 		Write = AddFile | RemoveFile | EditFile,
 
+		// the client's names for the rights its tasks need
+		DownloadFiles = ReadFile, Access = ReadFile, COPY = ReadFile, ReadBackup = ReadFile, Restore = ReadFile,
+		Append = AddFile, Insert = AddFile,
+		ListFiles = List,
+		Edit = EditMonitor,
+		Delete = DeleteMonitor,
+		Purge = PurgeMonitor, PURGEDELETED = PurgeMonitor,
+		SubscribeChanges = SubscribeShare, Subscribable = SubscribeShare,
+		SHARE = AssignPerm, ChangeShares = AssignPerm, CreateBase = AssignPerm,
+
 		None = 0x00,
 		/// <summary>
 		/// Sets every bit except the sign bit, so it stays a positive int.

@@ -10,8 +10,11 @@ namespace Renbelix.Protocol
 		None = 0,
 		Add = 1,
 		Create = Add,
+		New = Add,
 		Modify = 2,
 		Update = Modify,
+		Edit = Modify,
+		Store = Modify,
 		Delete = 3,
 		Remove = Delete,
 	}
@@ -31,9 +34,17 @@ namespace Renbelix.Protocol
 		/// </summary>
 		Internal = LocalBackup,
 		/// <summary>
-		/// A share of one folder inside a monitor.
+		/// A share of one folder inside a monitor, made to restore that folder elsewhere.
 		/// </summary>
-		Folder = LocalShare,
+		Folder = Temporary,
+		Restore = Temporary,
+		// the client's names: a monitor's backup, a share made here, one offered from elsewhere,
+		// one mapped in; the last three are kinds the appliance never sends
+		Backup = LocalBackup, Monitor = LocalBackup, FilesBackup = LocalBackup, Base = LocalBackup,
+		MonitorShare = LocalShare, Shared = LocalShare, All = LocalShare,
+		ReadWrite = RemoteShare, DotNet = RemoteShare, stPuller = RemoteShare,
+		Read = MappedShare, Bookmark = MappedShare,
+		Chief = 5, DiskImageBackup = 6, Unknown = 7,
 	}
 
 	/// <summary>
@@ -46,7 +57,8 @@ namespace Renbelix.Protocol
 	[Flags]
 	public enum SubscriptionType { Subscription = 0, DownloadOnly = 1, DownloadFirst = 2,
 		Master = Subscription, Backup = Subscription, Copy = DownloadOnly, Restore = DownloadOnly,
-		Sync = DownloadFirst, Watch = 4, Archive = 8};
+		Sync = DownloadFirst, Watch = 4, Archive = 8,
+		Initiater = Master, Share = Subscription, Both = Sync, Synchronization = Sync};
 
 	/// <summary>
 	/// Suspended is zero, meaning no Active bit is set. Pending is a new subscription that waits
@@ -60,5 +72,6 @@ namespace Renbelix.Protocol
 		GenericFolder = 0,
 		SystemSpecialFolder = 1,
 		RecommendedBackup = 2, //This is a virtual folder created when a FTS is owned by more then 1 monitor
+		PLACE_NEW = GenericFolder, PLACE_CSIDL = SystemSpecialFolder, PLACE_DEFAULT = RecommendedBackup,
 	}
 }

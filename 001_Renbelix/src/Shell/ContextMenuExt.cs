@@ -11,6 +11,7 @@ using Renbelix.Core;
 using Renbelix.Core.Sharing;
 using Renbelix.Core.Sharing.Filters;
 using Renbelix.Core.Server;
+using Renbelix.Protocol;
 using Renbelix.Interop;
 using Renbelix.Win32;
 using Renbelix.Res;

@@ -11,6 +11,16 @@ namespace Renbelix.Util
 	{
 		private const string LongPrefix = @"\\?\";
 
+		/// <summary>
+		/// The name with each character that Windows refuses in a file name made an underscore.
+		/// </summary>
+		public static string MakeLegal(string name)
+		{
+			foreach (char c in "\\/:*?\"<>|")
+				name = name.Replace(c, '_');
+			return name;
+		}
+
 		[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
 		private static extern int GetShortPathName(string longPath, StringBuilder shortPath, int size);
 

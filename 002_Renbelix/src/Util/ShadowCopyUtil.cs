@@ -24,6 +24,33 @@ namespace Renbelix.Util
 		public static extern void ReleaseShadow();
 
 		/// <summary>
+		/// Whether this machine has the shadow copy service.
+		/// </summary>
+		public static bool IsShadowCopyServiceAvailable
+		{
+			get
+			{
+				try
+				{
+					using (ServiceController service = new ServiceController("VSS"))
+						return service.Status != 0;
+				}
+				catch (Exception)
+				{
+					return false;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Whether the native shadow copy library is installed beside the program.
+		/// </summary>
+		public static bool IsShadowCopyFeatureEnabled
+		{
+			get { return System.IO.File.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Renbelix.ShadowCopy.dll")); }
+		}
+
+		/// <summary>
 		/// Restarts the shadow copy service and its provider, which clears a stuck snapshot.
 		/// </summary>
 		public static void RestartServices()

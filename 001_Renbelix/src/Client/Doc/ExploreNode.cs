@@ -151,7 +151,7 @@ namespace Renbelix.Client.Doc
 			}
             // A folder that holds a monitor, or whose test failed only because a restore is
             // running, still counts as subscribable.
-            if (ts.ContainsMonitor || ts.Backup.Reason == MonitorStanding.Reasons.Restoring)
+            if (ts.ContainsMonitor || ts.Backup.Reason == BackupReason.Restoring)
 			{
 				return true;
 			}

@@ -268,7 +268,7 @@ namespace Renbelix.Client.Doc {
 		public void mover_FileProgress(RemoteEventArgs args) {
 			FileMover.FileProgressEventArgs e = ((object[]) args.Args)[0] as FileMover.FileProgressEventArgs;
 			try {
-				TransferStatus = e.Type == (int) FileOpType.UPLOAD ? TransferStatus.Uploading : TransferStatus.Downloading;
+				TransferStatus = e.Type == (int) FileOpType.Upload ? TransferStatus.Uploading : TransferStatus.Downloading;
 				TransfersPending = e.RemainQueued;
 				TransferFileProgress = e.PercentComplete;
 				TransferFile = e.Local;
@@ -832,7 +832,7 @@ namespace Renbelix.Client.Doc {
 			// Works on a copy for the server post, so a failed post leaves the cached local user
 			// untouched. With id 0 nothing is posted and only the local fields are updated.
 			UserInfo info = new UserInfo(this.LocalUserInfo);
-			info.Action = InfoAction.UPDATE;
+			info.Action = InfoAction.Update;
 			info.ServiceAccountID = id;
 			info.Email = email;
 
@@ -859,7 +859,7 @@ namespace Renbelix.Client.Doc {
 		private void NewAlertInfo(AlertInfo info){
 			try {
 				switch(info.Action) {
-					case InfoAction.REMOVE: {
+					case InfoAction.Remove: {
 						// see if we have this one.
 						AlertNode node = (AlertNode) FindChild(info.ID);
 						if(node != null) {
@@ -867,8 +867,8 @@ namespace Renbelix.Client.Doc {
 						}
 						break;
 					}
-					case InfoAction.NEW:
-					case InfoAction.UPDATE: {
+					case InfoAction.New:
+					case InfoAction.Update: {
 						// see if we have this one.
 						AlertNode node = (AlertNode) FindChild(info.ID);
 						if(node != null) {

@@ -13,11 +13,11 @@ namespace Renbelix.Client.Forms
 {
     public class EditShareForm : BaseForm
 	{
-		const SharePermission PermAddFiles    = SharePermission.AddFiles;
+		const SharePermission PermAddFiles    = SharePermission.AddFile;
 		const SharePermission PermEditFile    = (SharePermission)524294;
-		const SharePermission PermDownload    = (SharePermission.DownloadFiles | SharePermission.ViewFiles);
+		const SharePermission PermDownload    = (SharePermission.DownloadFiles | SharePermission.ViewFile);
 		const SharePermission PermShare       = (SharePermission)1049344;
-		const SharePermission PermRemote      = (SharePermission.RemoteAccess | SharePermission.ViewFiles);
+		const SharePermission PermRemote      = (SharePermission.RemoteAccess | SharePermission.ViewFile);
 		const SharePermission PermSubscribe   = SharePermission.SubscribeChanges;
 		const SharePermission PermDefault     = (PermDownload | PermRemote | PermSubscribe);
 

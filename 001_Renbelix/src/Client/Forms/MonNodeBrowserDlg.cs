@@ -153,7 +153,7 @@ namespace Renbelix.Client.Forms {
 				ShareNode shareNode = child as ShareNode;
 				// Only folders the local client and user may read are listed; backups show only
 				// shares from me, the sharing group only shares from others.
-				if (shareNode.Folder != null && shareNode.Allowed(SharePermission.SPF_READFILES, root.RenbelixNode.LocalClientID, root.RenbelixNode.LocalUserID)) {
+				if (shareNode.Folder != null && shareNode.Allowed(SharePermission.ReadFile, root.RenbelixNode.LocalClientID, root.RenbelixNode.LocalUserID)) {
 					if (node is BackupsNode) {
 						if (shareNode.FromMe) {
 							backups.Nodes.Add(TreeNodeForFolderNode(shareNode.Folder));

@@ -304,7 +304,7 @@ namespace Renbelix.Client.View {
                 // permission on at least one node.
                 case 13: {
                     if (filefocus && attached && deleted) {
-                        if (ExploreNode.SomeAllowed(nodes, SharePermission.WRITE)) {
+                        if (ExploreNode.SomeAllowed(nodes, SharePermission.Write)) {
                             return TaskState.Normal;
                         }
                         return TaskState.Disabled;
@@ -313,7 +313,7 @@ namespace Renbelix.Client.View {
                 }
                 case 14: {
                     if (folderfocus && deleted && attached) {
-                        if (ExploreNode.SomeAllowed(nodes, SharePermission.WRITE)) {
+                        if (ExploreNode.SomeAllowed(nodes, SharePermission.Write)) {
                             return TaskState.Normal;
                         }
                         return TaskState.Disabled;
@@ -322,7 +322,7 @@ namespace Renbelix.Client.View {
                 }
                 case 15: {
                     if (multiple && deleted && attached) {
-                        if (ExploreNode.SomeAllowed(nodes, SharePermission.WRITE)) {
+                        if (ExploreNode.SomeAllowed(nodes, SharePermission.Write)) {
                             return TaskState.Normal;
                         }
                         return TaskState.Disabled;

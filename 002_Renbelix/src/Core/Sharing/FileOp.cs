@@ -13,7 +13,7 @@ namespace Renbelix.Core.Sharing
 	/// Why an operation on a local file failed, for deciding whether to retry it: Unknown (for
 	/// example a file another program holds) is retried, Missing and Inaccessible are not.
 	/// </summary>
-	public enum FileOpClass { Unknown, Missing, Inaccessible }
+	public enum FileOpClass { Unknown, Missing, Inaccessible, Nonexistent = Missing }
 
 	/// <summary>
 	/// One file transfer between this computer and the appliance, which FileMover queues and
@@ -47,6 +47,7 @@ namespace Renbelix.Core.Sharing
 		Hashtable confirmationCookie;
 		State state = State.Queued;
 		FileOpClass fileClass = FileOpClass.Unknown;
+		string lastErrorText;
 		int retryCount = 0;
 		int percentComplete = 0;
 		bool cancel = false;
@@ -165,6 +166,11 @@ namespace Renbelix.Core.Sharing
 			get { return fileClass; }
 		}
 
+		public string LastErrorText
+		{
+			get { return lastErrorText; }
+		}
+
 		public bool FailedUpload
 		{
 			get { return type == FileOpType.Upload && state == State.Failed; }
@@ -199,6 +205,7 @@ namespace Renbelix.Core.Sharing
 		public void ClassifyFileForRetry(Exception ex)
 		{
 			useShadowCopy = false;
+			lastErrorText = ex.Message;
 			if(ex is FileNotFoundException || ex is DirectoryNotFoundException)
 				fileClass = FileOpClass.Missing;
 			else if(ex is UnauthorizedAccessException)

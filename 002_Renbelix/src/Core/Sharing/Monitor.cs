@@ -12,7 +12,8 @@ using Renbelix.Core.Activity;
 
 namespace Renbelix.Core.Sharing {
 	public delegate void MonEventHandler(Monitor monitor, MonEvents monEvent);
-	public enum MonEvents { Attach=0, Detach, Close, Stop, Start, Create, Delete, Add = Create };
+	public enum MonEvents { Attach=0, Detach, Close, Stop, Start, Create, Delete, Add = Create,
+		RestoringStarted = Attach, RestoringFinished = Detach, BeginScan = Start, EndScan = Create, EndedBackup = Delete };
 
 	/// <summary>
 	/// Remotable monitor for one watched folder. It owns its subscription list and raises MonEvents

@@ -12,5 +12,6 @@ namespace Renbelix.Core.Sharing.Filters {
         DisallowedAncestor,
         UnknownAncestor,
         InaccessibleDirectory,
+        Restoring,
     }
 }
