@@ -1,4 +1,7 @@
+using System;
 using System.Collections;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Renbelix.Client.Doc;
@@ -57,6 +60,97 @@ namespace Renbelix.Tests
 				ListViewItem row = Assert.Single(list.Items.Cast<ListViewItem>());
 				Assert.Equal(new string[] { "second", "3" }, new string[] { row.Text, row.SubItems[1].Text });
 			}
+		}
+
+		[Fact]
+		public void AGridPanelListsItsNodesChildrenAndHearsTheirChangesUntilDetached()
+		{
+			ENode book = new ENode(null, "book");
+			ENode ann = new ENode(book, "ann");
+			ann["Email"] = "ann@example.com";
+			book.AddChild(ann);
+			using (HearingPanel panel = new HearingPanel())
+			{
+				panel.Columns = new string[] { "DisplayName", "Email" };
+				panel.Attach(book);
+				ENode bob = new ENode(book, "bob");
+				bob["Email"] = "bob@example.com";
+				book.AddChild(bob);
+				bob["Email"] = "bob@example.org";
+				book.RemoveChild(ann);
+
+				ListViewItem row = Assert.Single(panel.Grid.ListView.Items.Cast<ListViewItem>());
+				Assert.Equal(new string[] { "bob", "bob@example.org" }, new string[] { row.Text, row.SubItems[1].Text });
+				panel.Detach();
+				ann["Email"] = "ann@example.org";
+				Assert.Equal(new string[] { "bob Email=bob@example.com", "add bob", "bob Email=bob@example.org", "delete ann" },
+					panel.Heard.ToArray());
+			}
+		}
+
+		class HearingPanel : GridPanel
+		{
+			public ArrayList Heard = new ArrayList();
+
+			protected override void OnPropertyChanged(ENode node, string property, object newValue, bool isPulse)
+			{
+				if (property == "Email")
+					Heard.Add(node.Name + " " + property + "=" + newValue);
+			}
+
+			protected override void OnRosterAdd(ENode child)
+			{
+				Heard.Add("add " + child.Name);
+			}
+
+			protected override void OnRosterDelete(ENode child)
+			{
+				Heard.Add("delete " + child.Name);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The client's tree (SecondProcess "tree") over the service's entities ("service"), each in
+	/// a process of its own as they run.
+	/// </summary>
+	[Collection("Engine")]
+	public class ServiceTreeTests : IDisposable
+	{
+		Process service;
+
+		public ServiceTreeTests()
+		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), SecondProcess.App + "." + Guid.NewGuid().ToString("N")));
+			service = SecondProcess.Start("service");
+			Assert.Equal("started", service.StandardOutput.ReadLine());
+		}
+
+		public void Dispose()
+		{
+			service.StandardInput.WriteLine();
+			service.WaitForExit();
+		}
+
+		static string[] Client(params string[] job)
+		{
+			Process client = SecondProcess.Start(new string[] { "tree" }.Concat(job).ToArray());
+			string[] seen = client.StandardOutput.ReadToEnd().Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+			client.WaitForExit();
+			return seen;
+		}
+
+		[Fact]
+		public void AddressBookNodeAddsAndClearsAContactInTheServicesAddressBook()
+		{
+			Assert.Equal(new string[] { "Ann, Ann <ann@example.com>", "0 0" }, Client("contact"));
+		}
+
+		[Fact]
+		public void AnAlertNodeShowsAnAlertThatAlertsRaisedAndItsClassCanBeSilenced()
+		{
+			Assert.Equal(new string[] { "Backup Problem: /home/ann could not be backed up: denied True", "False" },
+				Client("alert", "FileSharing.ProblemFolder", "/home/ann", "denied"));
 		}
 	}
 }

@@ -2,9 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Renbelix.Client;
+using Renbelix.Client.Doc;
 using Renbelix.Core;
+using Renbelix.Core.Activity;
+using Renbelix.Core.Contacts;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Notification;
+using Renbelix.Core.Server;
 using Renbelix.Protocol;
 
 namespace Renbelix.Tests
@@ -50,6 +55,60 @@ namespace Renbelix.Tests
 				if (instance.State == InstanceState.UserPrimary)
 					Console.WriteLine(instance.BecomeAppPrimary(20));
 				Console.ReadLine();
+			}
+			else if (args[0] == "service")
+			{
+				// The service's entities that the client's tree reaches, under the service's name
+				TextWriter told = Console.Out;
+				Console.SetOut(TextWriter.Null);
+				Engine engine = new Engine(new Instance("Renbelix.Service", InstanceType.User), new Type[] { typeof(EventServer),
+					typeof(Slurpee), typeof(Discovery), typeof(ConnectionManager), typeof(ActivityMonitor), typeof(Alerts), typeof(AddressBook) });
+				engine.Config.Set("Discovery.Address", "127.0.0.1");
+				engine.AutoStart = true;
+				engine.Startup();
+				told.WriteLine("started");
+				Console.ReadLine();
+				engine.Shutdown("done");
+			}
+			else if (args[0] == "tree")
+			{
+				// The client's tree over that service, as the main window builds it (its watcher is
+				// not started, so it starts no service): it does job args[1] and tells what it saw
+				TextWriter seen = Console.Out;
+				Console.SetOut(TextWriter.Null);
+				Engine engine = new Engine(new Instance(App, InstanceType.User), new Type[] { typeof(ServiceWatcher) });
+				engine.Startup();
+				RootNode root = new RootNode(engine.GetLocalEntity("ServiceWatcher"));
+				// as the watcher reports it once the service answers
+				root.ServiceNode["ServiceState"] = ServiceState.ServiceRunning;
+				for (int i = 0; i < 100 && root.AlertsNode == null; i++)
+					Thread.Sleep(100);
+				if (args[1] == "contact")
+				{
+					AddressBook book = (AddressBook)Engine.GetProcessEntity("Renbelix.Service", "AddressBook");
+					root.AddressBookNode.AddContact("Ann", "ann@example.com");
+					for (int i = 0; i < 100 && root.AddressBookNode.NumChildren == 0; i++)
+						Thread.Sleep(100);
+					ContactNode ann = (ContactNode)root.AddressBookNode.Children[0];
+					seen.WriteLine(ann.DisplayName + ", " + string.Join<ContactInfo>(", ", book.Contacts));
+					root.AddressBookNode.ClearContact(ann);
+					seen.WriteLine(root.AddressBookNode.NumChildren + " " + book.Contacts.Length);
+				}
+				else
+				{
+					AlertInfo raised = null;
+					ManualResetEvent heard = new ManualResetEvent(false);
+					root.EventClient.Register(Engine.GetProcessEntity("Renbelix.Service", "Alerts"), "NewAlertInfo",
+						delegate(RemoteEventArgs e) { raised = (AlertInfo)e.Args[0]; heard.Set(); });
+					root.AlertsNode.AssertAlert(args[2], args[3], args[4]);
+					heard.WaitOne(10000, false);
+					AlertNode alert = new AlertNode(root, raised);
+					seen.WriteLine(alert.DisplayName + ": " + alert.Message + " " + alert.ShowBalloon);
+					alert.ShowBalloon = false;
+					seen.WriteLine(new AlertNode(root, raised).ShowBalloon);
+				}
+				root.ServiceNode["ServiceState"] = ServiceState.NoService;
+				engine.Shutdown("done");
 			}
 			else
 			{
