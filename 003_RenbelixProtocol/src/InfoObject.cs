@@ -294,7 +294,7 @@ namespace Renbelix.Protocol
 		/// </summary>
 		Assert = 1,
 		/// <summary>
-		/// Indicates a release note.
+		/// Releases (withdraws) the asserted alert of the same id.
 		/// </summary>
 		Release = 2,
 		/// <summary>
@@ -308,7 +308,7 @@ namespace Renbelix.Protocol
 		/// <summary>
 		/// Withdraws the alert of the same id.
 		/// </summary>
-		Clear = 4,
+		Clear = Release,
 		/// <summary>
 		/// One alert per class, replaced when posted again.
 		/// </summary>

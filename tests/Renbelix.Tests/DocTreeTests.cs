@@ -147,9 +147,9 @@ namespace Renbelix.Tests
 		}
 
 		[Fact]
-		public void AnAlertNodeShowsAnAlertThatAlertsRaisedAndItsClassCanBeSilenced()
+		public void AnAlertNodeShowsAnAlertThatAlertsRaisedItsClassCanBeSilencedAndTheClientReleasesIt()
 		{
-			Assert.Equal(new string[] { "Backup Problem: /home/ann could not be backed up: denied True", "False" },
+			Assert.Equal(new string[] { "Backup Problem: /home/ann could not be backed up: denied True", "False", "removed True" },
 				Client("alert", "FileSharing.ProblemFolder", "/home/ann", "denied"));
 		}
 	}

@@ -106,6 +106,10 @@ namespace Renbelix.Tests
 					seen.WriteLine(alert.DisplayName + ": " + alert.Message + " " + alert.ShowBalloon);
 					alert.ShowBalloon = false;
 					seen.WriteLine(new AlertNode(root, raised).ShowBalloon);
+					heard.Reset();
+					root.ReleaseAlert(args[2]);
+					heard.WaitOne(10000, false);
+					seen.WriteLine("removed " + (raised.Action == InfoAction.Remove));
 				}
 				root.ServiceNode["ServiceState"] = ServiceState.NoService;
 				engine.Shutdown("done");
