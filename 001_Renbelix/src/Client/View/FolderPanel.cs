@@ -300,7 +300,7 @@ namespace Renbelix.Client.View {
                     break;
                 }
 
-                // Undelete needs every selected node deleted, an attached share, and WRITE
+                // Undelete needs every selected node deleted, an attached share, and Write
                 // permission on at least one node.
                 case 13: {
                     if (filefocus && attached && deleted) {
