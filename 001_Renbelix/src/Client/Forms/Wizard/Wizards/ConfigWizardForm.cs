@@ -29,6 +29,16 @@ namespace Renbelix.Client.Forms.Wizard.Wizards
 		}
 
 		/// <summary>
+		/// Both steps complete themselves as they are entered, before the wizard has a current
+		/// step; Initialize updates the controls once the first step shows.
+		/// </summary>
+		protected override void UpdateControlStates()
+		{
+			if (currentPanel != null)
+				base.UpdateControlStates();
+		}
+
+		/// <summary>
 		/// The base commits the settings to the store before it raises ApplySettings.
 		/// </summary>
 		protected override void OnWizardComplete()
