@@ -1,7 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
 using System.Threading;
+using Microsoft.Win32;
 using Renbelix.Client;
 using Renbelix.Client.Doc;
 using Renbelix.Core;
@@ -112,6 +116,64 @@ namespace Renbelix.Tests
 					seen.WriteLine("removed " + (raised.Action == InfoAction.Remove));
 				}
 				root.ServiceNode["ServiceState"] = ServiceState.NoService;
+				engine.Shutdown("done");
+			}
+			else if (args[0] == "main")
+			{
+				// A copy of the client from its Main with args[1..]. One given -hide after its first
+				// run tells whether its window is hidden, how many trees watch the service, and,
+				// once told, whether a second copy showed the window; then it exits by fileExit
+				TextWriter seen = Console.Out;
+				Console.SetOut(TextWriter.Null);
+				if (args.Length > 1)
+				{
+					string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Renbelix");
+					Directory.CreateDirectory(data);
+					new Config(Path.Combine(data, "Renbelix.Client.config")).Set("Client.ShownOnce", true);
+					new Thread(delegate()
+					{
+						ClientEntity client = null;
+						while (client == null || client.MainForm == null || client.MainForm.RootNode == null)
+						{
+							Thread.Sleep(100);
+							try { client = (ClientEntity)Engine.GetEngine().GetLocalEntity("ClientEntity"); }
+							catch (Exception) { }
+						}
+						// until its message loop runs
+						Thread.Sleep(2000);
+						Func<object> visible = delegate { return client.MainForm.Visible; };
+						Func<object> trees = delegate { return ((Delegate)typeof(ServiceWatcher).GetField("StateChange", BindingFlags.Instance | BindingFlags.NonPublic)
+							.GetValue(client.Engine.GetLocalEntity("ServiceWatcher"))).GetInvocationList().Length; };
+						seen.WriteLine("visible " + client.MainForm.Invoke(visible) + ", trees " + client.MainForm.Invoke(trees));
+						Console.ReadLine();
+						seen.WriteLine("visible " + client.MainForm.Invoke(visible));
+						client.Die();
+					}) { IsBackground = true }.Start();
+				}
+				typeof(ClientApp).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args.Skip(1).ToArray() });
+				seen.WriteLine("exited");
+			}
+			else if (args[0] == "watcher")
+			{
+				// The client's tree over the service itself: the service panel's restart starts it
+				// through the starter in the install folder and the support menu stops it; the
+				// service's nodes come and go with it
+				TextWriter seen = Console.Out;
+				Console.SetOut(TextWriter.Null);
+				Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Renbelix\Renbelix Client", "InstallDir", Path.GetDirectoryName(new Uri(typeof(SecondProcess).Assembly.CodeBase).LocalPath));
+				Engine engine = new Engine(new Instance(App, InstanceType.User), new Type[] { typeof(ServiceWatcher) });
+				engine.AutoStart = true;
+				engine.Startup();
+				RootNode root = new RootNode(engine.GetLocalEntity("ServiceWatcher"));
+				root.ServiceNode.RestartService();
+				for (int i = 0; i < 600 && root.AlertsNode == null; i++)
+					Thread.Sleep(100);
+				seen.WriteLine(root.ServiceNode.ServiceState + " " + (root.DiscoveryNode != null));
+				root.ServiceNode.StopService();
+				for (int i = 0; i < 600 && root.DiscoveryNode != null; i++)
+					Thread.Sleep(100);
+				ServiceWatcher watcher = (ServiceWatcher)engine.GetLocalEntity("ServiceWatcher");
+				seen.WriteLine(root.ServiceNode.ServiceState + " " + watcher.WaitForServiceState(ServiceControllerStatus.Stopped, 60));
 				engine.Shutdown("done");
 			}
 			else

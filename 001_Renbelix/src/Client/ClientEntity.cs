@@ -69,14 +69,15 @@ namespace Renbelix.Client
 				else
 				{
 					// To stay hidden the form is shown invisibly and hidden at once, so it gets
-					// its handle and Invoke from other threads works; afterwards the taskbar and
-					// opacity settings are put back.
+					// its handle and Invoke from other threads works; the taskbar and opacity
+					// settings are put back, the taskbar one before the hide, as Mono shows a
+					// hidden form again when it changes.
 					MainForm.Opacity = 0;
 					MainForm.ShowInTaskbar = false;
 					MainForm.Show();
+					MainForm.ShowInTaskbar = true;
 					MainForm.Hide();
 
-					MainForm.ShowInTaskbar = true;
 					MainForm.Opacity = 1;
 					MainForm.AllowTransparency = false;
 				}

@@ -142,6 +142,10 @@ namespace Renbelix.Client
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+			// Mono raises Load again when it recreates the handle (ShowInTaskbar, as -hide
+			// sets it); the tree is built on the first Load only.
+			if (root != null)
+				return;
 
 		    try
 		    {

@@ -160,7 +160,7 @@ namespace Renbelix.Client
 							RegistryKey key = Registry.LocalMachine.OpenSubKey(ClientKey);
 							// The install folder is read from HKLM, and the helper is told what to
 							// do by its "Start" or "Stop" argument.
-							Process.Start(key.GetValue("InstallDir").ToString() + "\\Renbelix.Vista.StarterRT.exe", "Start");
+							Process.Start(System.IO.Path.Combine(key.GetValue("InstallDir").ToString(), "Renbelix.Vista.StarterRT.exe"), "Start");
 						}
 						catch(Exception e)
 						{
@@ -191,7 +191,7 @@ namespace Renbelix.Client
 						try
 						{
 							RegistryKey key = Registry.LocalMachine.OpenSubKey(ClientKey);
-							Process.Start(key.GetValue("InstallDir").ToString() + "\\Renbelix.Vista.StarterRT.exe", "Stop");
+							Process.Start(System.IO.Path.Combine(key.GetValue("InstallDir").ToString(), "Renbelix.Vista.StarterRT.exe"), "Stop");
 						}
 						catch(Exception e)
 						{

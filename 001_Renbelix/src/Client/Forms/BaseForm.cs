@@ -53,15 +53,16 @@ namespace Renbelix.Client.Forms
 			base.OnMouseDown(e);
 		}
 
-		protected override void OnClosing(CancelEventArgs e)
+		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			if (hideDontClose && !shuttingDown)
+			// Only a close by the user hides; Application.Exit closes the form for real.
+			if (hideDontClose && !shuttingDown && e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
 				Hide();
 			}
 
-			base.OnClosing(e);
+			base.OnFormClosing(e);
 		}
 
 		protected override void WndProc(ref Message m)
