@@ -171,6 +171,12 @@ BOOL PostMessage(void *hWnd, unsigned msg, uintptr_t wParam, intptr_t lParam)
 	return 0;
 }
 
+/* No native window takes the message, so nothing is done and 0 comes back. */
+intptr_t SendMessage(void *hWnd, unsigned msg, unsigned wParam, unsigned lParam)
+{
+	return 0;
+}
+
 /* shell32 */
 
 #define SHGFI_SMALLICON         0x0001

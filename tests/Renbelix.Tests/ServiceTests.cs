@@ -20,7 +20,9 @@ namespace Renbelix.Tests
 		{
 			Appliance appliance = new Appliance("S0011223344BB", "Attic", 0, TextWriter.Null);
 			new Thread(appliance.Run) { IsBackground = true }.Start();
-			Config config = new Config(Path.Combine(Folder, "Renbelix.Service.config"));
+			string file = Path.Combine(Folder, "Renbelix.Service.config");
+			string saved = File.Exists(file) ? File.ReadAllText(file) : null;
+			Config config = new Config(file);
 			config.Set("Discovery.Address", "127.0.0.1");
 			config.Set("Discovery.Port", appliance.Port);
 			config.Set("ConnectionManager.Selected", "");
@@ -58,6 +60,11 @@ namespace Renbelix.Tests
 					service.Stop();
 				}
 				service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));
+				// The machine's service settings are as they were
+				if (saved != null)
+					File.WriteAllText(file, saved);
+				else
+					File.Delete(file);
 			}
 		}
 
