@@ -26,7 +26,8 @@ namespace Renbelix.Tests
 		[Fact]
 		public void BackupCriteriaRefuseWhatTheyRuleOutAndAllowAPlainFolder()
 		{
-			string root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "criteria." + Guid.NewGuid().ToString("N"));
+			// Not under the temp folder, which the criteria rule out
+			string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), SecondProcess.App + ".criteria");
 			try
 			{
 				Assert.True(TestMonitor(Directory.CreateDirectory(Path.Combine(root, "Documents")).FullName).Success);
