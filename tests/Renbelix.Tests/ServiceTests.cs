@@ -5,6 +5,8 @@ using System.ServiceProcess;
 using System.Threading;
 using Renbelix.Core;
 using Renbelix.Core.Server;
+using Renbelix.Core.Sharing;
+using Renbelix.Core.Sharing.Filters;
 using Renbelix.Stubs;
 using Xunit;
 
@@ -44,6 +46,13 @@ namespace Renbelix.Tests
 				Assert.Equal(ConnectState.NeedLicense, manager.State);
 				Assert.Equal("Attic", manager.Selected.Info.HumanName);
 				Assert.Contains(">Started<", LogSince(log, logged));
+
+				// The service's FileSharing tells the client whether a folder can be backed up
+				FileSharing sharing = (FileSharing)Engine.GetProcessEntity("Renbelix.Service", "FileSharing");
+				string plain = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), SecondProcess.App + ".plain")).FullName;
+				Assert.True(sharing.TestMonitor(plain).Success);
+				Directory.Delete(plain);
+				Assert.Equal(BackupReason.DisallowedPath, sharing.TestMonitor(Path.GetTempPath()).Backup.Reason);
 
 				Starter("Stop");
 				service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(60));

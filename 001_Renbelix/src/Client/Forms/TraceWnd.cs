@@ -677,7 +677,8 @@ namespace Renbelix.Client.Forms
 			this.Controls.Add(this.messageTree);
 			this.Enabled = ((bool)(resources.GetObject("$this.Enabled")));
 			this.Font = ((System.Drawing.Font)(resources.GetObject("$this.Font")));
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.SizableToolWindow;
+			// Not a tool window: under Mono a tool window draws no menu and its close box does nothing
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Sizable;
 			this.HideDontClose = true;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("$this.ImeMode")));
