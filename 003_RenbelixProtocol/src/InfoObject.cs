@@ -167,8 +167,7 @@ namespace Renbelix.Protocol
 
 
 		/// <summary>
-		/// Sets a value by its key in the hashtable form: "id" sets the ID, any other key the
-		/// property that travels under it.
+		/// Sets a value by its key in the hashtable form; "id" sets the ID.
 		/// </summary>
 		public object this[string key]
 		{
@@ -176,10 +175,6 @@ namespace Renbelix.Protocol
 			{
 				if(key == "id")
 					_id = (string)value;
-				foreach (PropertyInfo infoProperty in this.GetType().GetProperties())
-					foreach (InfoPropertyAttribute att in infoProperty.GetCustomAttributes(typeof(InfoPropertyAttribute), true))
-						if(att.Key == key)
-							infoProperty.SetValue(this, infoProperty.PropertyType.IsEnum ? Enum.Parse(infoProperty.PropertyType, value.ToString()) : value, null);
 			}
 		}
 

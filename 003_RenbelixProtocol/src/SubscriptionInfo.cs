@@ -49,8 +49,8 @@ namespace Renbelix.Protocol
 
 	/// <summary>
 	/// Subscription is zero, so it can never be tested as a set bit; compare for equality instead.
-	/// Master and Backup are the owner's subscription, whose folder is watched and uploaded; Copy
-	/// and Restore only receive files; a Sync folder is filled first and then kept in step. A
+	/// Master and Backup are the owner's subscription, whose folder is watched and uploaded; Copy,
+	/// Share and Restore only receive files; a Sync folder is filled first and then kept in step. A
 	/// Watch subscription watches a folder that it may not yet see the share of; an Archive is
 	/// kept but no longer backed up.
 	/// </summary>
@@ -58,7 +58,7 @@ namespace Renbelix.Protocol
 	public enum SubscriptionType { Subscription = 0, DownloadOnly = 1, DownloadFirst = 2,
 		Master = Subscription, Backup = Subscription, Copy = DownloadOnly, Restore = DownloadOnly,
 		Sync = DownloadFirst, Watch = 4, Archive = 8,
-		Initiater = Master, Share = Subscription, Both = Sync, Synchronization = Sync};
+		Initiater = Master, Share = Copy, Both = Sync, Synchronization = Sync};
 
 	/// <summary>
 	/// Suspended is zero, meaning no Active bit is set. Pending is a new subscription that waits

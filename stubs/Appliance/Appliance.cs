@@ -21,9 +21,10 @@ namespace Renbelix.Stubs
 			"addr-type", "netmask", "gateway", "dns-via-dhcp", "dns-serverlist", "dns-domainname", "license" };
 
 		/// <summary>
-		/// The elements a configure request may change.
+		/// The elements a configure request may change; its address stays 127.0.0.1, so nothing is
+		/// ever sent off this machine.
 		/// </summary>
-		static readonly string[] Settings = { "human-name", "addr-type", "ip-address", "netmask", "gateway",
+		static readonly string[] Settings = { "human-name", "addr-type", "netmask", "gateway",
 			"dns-via-dhcp", "dns-serverlist", "dns-domainname" };
 
 		readonly UdpClient socket;
@@ -96,11 +97,11 @@ namespace Renbelix.Stubs
 			doc.XmlResolver = null;
 			doc.LoadXml(xml);
 			XmlElement request = doc.DocumentElement;
-			if (request.Name == "ispiri-discover")
+			if (request.Name == "discover")
 			{
 				log.WriteLine("discover from {0}", sender);
 			}
-			else if (request.Name == "ispiri-configure")
+			else if (request.Name == "configure")
 			{
 				// Only the appliance the request names takes it
 				XmlElement id = request["unique-id"];

@@ -80,10 +80,6 @@ namespace DevComponents.DotNetBar
 		{
 		}
 
-		public ButtonItem(string name) : base(name, "")
-		{
-		}
-
 		public ButtonItem(string name, string text) : base(name, text)
 		{
 		}

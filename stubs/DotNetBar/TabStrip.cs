@@ -203,11 +203,6 @@ namespace DevComponents.DotNetBar
 			this.strip = strip;
 		}
 
-		public TabItem this[int index]
-		{
-			get { return (TabItem)List[index]; }
-		}
-
 		public int Add(TabItem tab)
 		{
 			return List.Add(tab);
@@ -216,12 +211,6 @@ namespace DevComponents.DotNetBar
 		protected override void OnInsertComplete(int index, object value)
 		{
 			((TabItem)value).strip = strip;
-			strip.Invalidate();
-		}
-
-		protected override void OnRemoveComplete(int index, object value)
-		{
-			((TabItem)value).strip = null;
 			strip.Invalidate();
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the db4o object database's configuration (com.db4o.config): the settings
-// SyncEngine makes and the translator interface SyncState implements. Only the translators
-// change how objects are stored; the other settings are kept.
+// SyncEngine makes and the translator interface SyncState implements. The translators change
+// how objects are stored and WeakReferences how long handed-out instances are held; the other
+// settings are kept and change nothing.
 using System;
 using System.Collections;
 
@@ -17,7 +18,7 @@ namespace com.db4o.config
 		int messageLevel;
 		PrintStream output;
 		bool flushFileBuffers;
-		bool weakReferences = true;
+		internal bool weakReferences = true;
 
 		internal Configuration()
 		{

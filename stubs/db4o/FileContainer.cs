@@ -46,8 +46,10 @@ namespace com.db4o
 		int lastId;
 		// committed and uncommitted records; null once closed
 		SortedDictionary<int, Record> records;
-		// the instances handed out, by id and by object; those the caller no longer holds go
+		// the instances handed out, by id and by object; with weak references those the caller no
+		// longer holds go, else they stay until they are deactivated or the container closes
 		Dictionary<int, WeakReference> live = new Dictionary<int, WeakReference>();
+		Dictionary<int, object> held = new Dictionary<int, object>();
 		ConditionalWeakTable<object, object> ids = new ConditionalWeakTable<object, object>();
 
 		internal static FileContainer Open(string path, Configuration config)
@@ -160,6 +162,7 @@ namespace com.db4o
 			{
 				records = null;
 				live.Clear();
+				held.Clear();
 				ids = new ConditionalWeakTable<object, object>();
 			}
 		}
@@ -256,6 +259,8 @@ namespace com.db4o
 		void Remember(int id, object obj)
 		{
 			live[id] = new WeakReference(obj);
+			if(!config.weakReferences)
+				held[id] = obj;
 			ids.Add(obj, id);
 		}
 
@@ -265,6 +270,7 @@ namespace com.db4o
 			if(ids.TryGetValue(obj, out id))
 			{
 				live.Remove((int)id);
+				held.Remove((int)id);
 				ids.Remove(obj);
 			}
 		}

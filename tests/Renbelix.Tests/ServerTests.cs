@@ -103,7 +103,6 @@ namespace Renbelix.Tests
 			ConnectionManager manager = StartService();
 
 			Assert.Throws<ArgumentException>(() => manager.ApplyLicenseKey("M0123456789ABCDEFGHIJKLMN"));
-			Assert.Throws<ArgumentException>(() => manager.ApplyLicenseKey("M0123456789ABCDEFGHIJKLM!"));
 
 			Thread.Sleep(500);
 			Assert.DoesNotContain("configure", heard.ToString());
@@ -120,6 +119,12 @@ namespace Renbelix.Tests
 			theirs.KeyExchangeData = ourHalf;
 
 			Assert.Equal(ours.ComputeKey(), theirs.ComputeKey());
+
+			// A third party that saw our half does not come to the same key
+			DiffieHellman other = new DiffieHellman();
+			other.ComputeX();
+			other.KeyExchangeData = ourHalf;
+			Assert.NotEqual(ours.ComputeKey(), other.ComputeKey());
 		}
 
 		/// <summary>

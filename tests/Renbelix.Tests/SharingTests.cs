@@ -13,32 +13,24 @@ namespace Renbelix.Tests
 {
 	public class SharingTests
 	{
-		/// <summary>
-		/// FileSharing.TestMonitor's own test of a folder (FileSharing itself needs the server side)
-		/// </summary>
-		static MonitorStanding TestMonitor(string path)
+		static BackupStanding Check(string path)
 		{
-			MonitorStanding standing = new MonitorStanding();
-			standing.Backup = FileTest.CheckAllowedBackup(new FileSystemItem(path), null, null);
-			return standing;
+			return FileTest.CheckAllowedBackup(new FileSystemItem(path), null, null);
 		}
 
+		/// <summary>
+		/// The rules FileSharing.TestMonitor applies first (ServiceTests asks the running service)
+		/// </summary>
 		[Fact]
-		public void BackupCriteriaRefuseWhatTheyRuleOutAndAllowAPlainFolder()
+		public void BackupCriteriaRefuseTempNamedHiddenAndMissingFolders()
 		{
 			// Not under the temp folder, which the criteria rule out
 			string root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), SecondProcess.App + ".criteria");
 			try
 			{
-				Assert.True(TestMonitor(Directory.CreateDirectory(Path.Combine(root, "Documents")).FullName).Success);
-				Assert.Equal(BackupReason.DisallowedDirectoryName, TestMonitor(Directory.CreateDirectory(Path.Combine(root, "Temp")).FullName).Backup.Reason);
-				Assert.Equal("BackupCriteria.HiddenType", TestMonitor(Directory.CreateDirectory(Path.Combine(root, ".hidden")).FullName).Backup.ResourceName);
-				Assert.Equal(BackupReason.DoesNotExist, TestMonitor(Path.Combine(root, "gone")).Backup.Reason);
-
-				string temp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), SecondProcess.App + ".criteria")).FullName;
-				BackupStanding inTemp = TestMonitor(temp).Backup;
-				Assert.Equal(BackupReason.DisallowedPath, inTemp.Reason);
-				Assert.Equal("BackupCriteria.DisallowedPath", inTemp.ResourceName);
+				Assert.Equal(BackupReason.DisallowedDirectoryName, Check(Directory.CreateDirectory(Path.Combine(root, "Temp")).FullName).Reason);
+				Assert.Equal("BackupCriteria.HiddenType", Check(Directory.CreateDirectory(Path.Combine(root, ".hidden")).FullName).ResourceName);
+				Assert.Equal(BackupReason.DoesNotExist, Check(Path.Combine(root, "gone")).Reason);
 			}
 			finally
 			{

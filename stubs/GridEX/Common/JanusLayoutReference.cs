@@ -18,20 +18,10 @@ namespace Janus.Windows.Common.Layouts
 
 	public class JanusLayoutReferenceCollection : CollectionBase
 	{
-		public JanusLayoutReference this[int index]
-		{
-			get { return (JanusLayoutReference)List[index]; }
-		}
-
-		public int Add(JanusLayoutReference reference)
-		{
-			return List.Add(reference);
-		}
-
 		public void AddRange(JanusLayoutReference[] references)
 		{
 			foreach (JanusLayoutReference reference in references)
-				Add(reference);
+				List.Add(reference);
 		}
 	}
 }

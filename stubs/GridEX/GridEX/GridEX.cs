@@ -185,10 +185,5 @@ namespace Janus.Windows.GridEX
 		{
 			get { return listView.SelectedItems.Count; }
 		}
-
-		public GridEXRow this[int index]
-		{
-			get { return new GridEXRow(listView.SelectedItems[index].Index); }
-		}
 	}
 }

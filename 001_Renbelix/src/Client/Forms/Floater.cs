@@ -26,7 +26,7 @@ namespace Renbelix.Client.Forms
 			this.status.ChangeTitle += new EventHandler(this.status_ChangeTitle);
 			this.ClientSize = this.status.Size;
 			this.Controls.Add(this.status);
-			this.FormBorderStyle = FormBorderStyle.SizableToolWindow;
+			this.FormBorderStyle = FormBorderStyle.Sizable;
 			this.HideDontClose = true;
 			this.Name = "Floater";
 			this.ShowInTaskbar = false;

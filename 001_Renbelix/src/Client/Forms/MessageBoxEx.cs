@@ -17,24 +17,15 @@ namespace Renbelix.Client.Forms
 		{
 			DialogLayout layout = new DialogLayout(this, caption);
 			Label label = layout.Label(text, 4);
-			Icon image = IconFor(icon);
-			if (image != null)
-			{
-				PictureBox picture = new PictureBox();
-				picture.Image = image.ToBitmap();
-				picture.SetBounds(label.Left, label.Top, 32, 32);
-				Controls.Add(picture);
-				label.Left += 40;
-				label.Width -= 40;
-			}
+			// Its callers show information, with an OK button
+			PictureBox picture = new PictureBox();
+			picture.Image = SystemIcons.Information.ToBitmap();
+			picture.SetBounds(label.Left, label.Top, 32, 32);
+			Controls.Add(picture);
+			label.Left += 40;
+			label.Width -= 40;
 
-			DialogResult[] results = ResultsFor(buttons);
-			string[] keys = new string[results.Length];
-			for (int i = 0; i < results.Length; i++)
-				keys[i] = "Generic." + results[i];
-			Button[] controls = layout.Buttons(keys);
-			for (int i = 0; i < results.Length; i++)
-				controls[i].DialogResult = results[i];
+			layout.Buttons("Generic.OK")[0].DialogResult = DialogResult.OK;
 
 			// Closing unanswered makes ShowDialog return Cancel.
 			timer.Interval = (int)Math.Min(timeout, int.MaxValue);
@@ -65,44 +56,6 @@ namespace Renbelix.Client.Forms
 		{
 			timer.Stop();
 			Close();
-		}
-
-		private static DialogResult[] ResultsFor(MessageBoxButtons buttons)
-		{
-			switch (buttons)
-			{
-				case MessageBoxButtons.OKCancel:
-					return new DialogResult[] { DialogResult.OK, DialogResult.Cancel };
-				case MessageBoxButtons.AbortRetryIgnore:
-					return new DialogResult[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
-				case MessageBoxButtons.YesNoCancel:
-					return new DialogResult[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
-				case MessageBoxButtons.YesNo:
-					return new DialogResult[] { DialogResult.Yes, DialogResult.No };
-				case MessageBoxButtons.RetryCancel:
-					return new DialogResult[] { DialogResult.Retry, DialogResult.Cancel };
-				default:
-					return new DialogResult[] { DialogResult.OK };
-			}
-		}
-
-		// MessageBoxIcon's names share values: Asterisk is Information, Exclamation is Warning, and
-		// Hand and Stop are Error.
-		private static Icon IconFor(MessageBoxIcon icon)
-		{
-			switch (icon)
-			{
-				case MessageBoxIcon.Information:
-					return SystemIcons.Information;
-				case MessageBoxIcon.Warning:
-					return SystemIcons.Warning;
-				case MessageBoxIcon.Error:
-					return SystemIcons.Error;
-				case MessageBoxIcon.Question:
-					return SystemIcons.Question;
-				default:
-					return null;
-			}
 		}
 	}
 }

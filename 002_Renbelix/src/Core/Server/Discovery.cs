@@ -12,7 +12,7 @@ namespace Renbelix.Core.Server
     /// <summary>
     /// Finds the appliances on the network and hands them their new settings. Requests go by UDP
     /// to the address and port in the config (Discovery.Address, Discovery.Port): a discovery
-    /// request is &lt;ispiri-discover/&gt;, a configure request is &lt;ispiri-configure&gt; holding
+    /// request is &lt;discover/&gt;, a configure request is &lt;configure&gt; holding
     /// the elements of SlurpeeInfo.GetXml. An appliance answers either one, to the port the request
     /// came from, with its info as SlurpeeInfo reads it; the configure request is answered only by
     /// the appliance whose unique-id it carries.
@@ -31,7 +31,7 @@ namespace Renbelix.Core.Server
 
         private UdpClient socket = null;
         private Thread receiveThread = null;
-        private ArrayList mirras = new ArrayList();
+        private ArrayList appliances = new ArrayList();
         private Hashtable answered = new Hashtable();
         private int progress = 100;
         private bool scanning = false;
@@ -83,14 +83,14 @@ namespace Renbelix.Core.Server
         /// </summary>
         public void BroadcastDiscovery()
         {
-            Send("<ispiri-discover/>");
+            Send("<discover/>");
         }
 
         public void ConfigureSlurpee(SlurpeeInfo info)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(info.GetXml());
-            XmlElement request = doc.CreateElement("ispiri-configure");
+            XmlElement request = doc.CreateElement("configure");
             while (doc.DocumentElement.HasChildNodes)
                 request.AppendChild(doc.DocumentElement.FirstChild);
             Send(request.OuterXml);
@@ -102,13 +102,13 @@ namespace Renbelix.Core.Server
         /// </summary>
         public DiscoveredRenbelix FindRenbelix(SlurpeeInfo info)
         {
-            lock (mirras)
+            lock (appliances)
             {
                 DiscoveredRenbelix found = Find(info.Serial);
                 if (found == null)
                 {
                     found = new DiscoveredRenbelix(info);
-                    mirras.Add(found);
+                    appliances.Add(found);
                 }
                 return found;
             }
@@ -126,9 +126,9 @@ namespace Renbelix.Core.Server
         {
             get
             {
-                lock (mirras)
+                lock (appliances)
                 {
-                    return (DiscoveredRenbelix[])mirras.ToArray(typeof(DiscoveredRenbelix));
+                    return (DiscoveredRenbelix[])appliances.ToArray(typeof(DiscoveredRenbelix));
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace Renbelix.Core.Server
         {
             try
             {
-                lock (mirras)
+                lock (appliances)
                     answered.Clear();
                 for (int round = 1; round <= ScanRounds; round++)
                 {
@@ -159,9 +159,9 @@ namespace Renbelix.Core.Server
                     progress = round * 100 / (ScanRounds + 1);
                     OnScanProgress();
                 }
-                lock (mirras)
+                lock (appliances)
                 {
-                    foreach (DiscoveredRenbelix found in mirras)
+                    foreach (DiscoveredRenbelix found in appliances)
                         if (!answered.ContainsKey(found.Serial))
                             found.NoReply();
                 }
@@ -221,14 +221,14 @@ namespace Renbelix.Core.Server
             DiscoveredRenbelix found;
             bool isNew = false;
             bool changed = false;
-            lock (mirras)
+            lock (appliances)
             {
                 answered[info.Serial] = true;
                 found = Find(info.Serial);
                 if (found == null)
                 {
                     found = new DiscoveredRenbelix(info);
-                    mirras.Add(found);
+                    appliances.Add(found);
                     isNew = true;
                 }
                 else
@@ -244,7 +244,7 @@ namespace Renbelix.Core.Server
 
         private DiscoveredRenbelix Find(string serial)
         {
-            foreach (DiscoveredRenbelix found in mirras)
+            foreach (DiscoveredRenbelix found in appliances)
                 if (found.Serial == serial)
                     return found;
             return null;

@@ -28,7 +28,7 @@ namespace Renbelix.Core.Server
         {
             this.slurpee = slurpee;
             this.sessionInfo = sessionInfo;
-            validator = new KeyPairValidator((byte[])asymmetricKey.Second);
+            validator = new KeyPairValidator(asymmetricKey.Second);
         }
 
         /// <summary>
