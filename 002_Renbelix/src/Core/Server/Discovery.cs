@@ -102,16 +102,9 @@ namespace Renbelix.Core.Server
         /// </summary>
         public DiscoveredRenbelix FindRenbelix(SlurpeeInfo info)
         {
+            bool isNew;
             lock (appliances)
-            {
-                DiscoveredRenbelix found = Find(info.Serial);
-                if (found == null)
-                {
-                    found = new DiscoveredRenbelix(info);
-                    appliances.Add(found);
-                }
-                return found;
-            }
+                return FindOrAdd(info, out isNew);
         }
 
         public int DiscoveryProgress
@@ -219,22 +212,14 @@ namespace Renbelix.Core.Server
             if (info.Serial == null)
                 return;
             DiscoveredRenbelix found;
-            bool isNew = false;
+            bool isNew;
             bool changed = false;
             lock (appliances)
             {
                 answered[info.Serial] = true;
-                found = Find(info.Serial);
-                if (found == null)
-                {
-                    found = new DiscoveredRenbelix(info);
-                    appliances.Add(found);
-                    isNew = true;
-                }
-                else
-                {
+                found = FindOrAdd(info, out isNew);
+                if (!isNew)
                     changed = found.UpdateInfo(info);
-                }
             }
             if (isNew && NewRenbelix != null)
                 NewRenbelix(new RemoteEventArgs(this, "NewRenbelix", found));
@@ -242,12 +227,20 @@ namespace Renbelix.Core.Server
                 UpdatedRenbelix(new RemoteEventArgs(this, "UpdatedRenbelix", found));
         }
 
-        private DiscoveredRenbelix Find(string serial)
+        /// <summary>
+        /// The appliance with this info's serial, added as it is when none is known; the caller
+        /// holds the list's lock.
+        /// </summary>
+        private DiscoveredRenbelix FindOrAdd(SlurpeeInfo info, out bool isNew)
         {
+            isNew = false;
             foreach (DiscoveredRenbelix found in appliances)
-                if (found.Serial == serial)
+                if (found.Serial == info.Serial)
                     return found;
-            return null;
+            isNew = true;
+            DiscoveredRenbelix added = new DiscoveredRenbelix(info);
+            appliances.Add(added);
+            return added;
         }
 
         private void Send(string xml)
