@@ -69,8 +69,13 @@ namespace Renbelix.Util
 		/// </summary>
 		public static DateTime TimeFromTicks(int seconds)
 		{
-			return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(seconds).ToLocalTime();
+			return Epoch.AddSeconds(seconds).ToLocalTime();
 		}
+
+		/// <summary>
+		/// 1 January 1970 (UTC), from which the appliance counts its time stamps in seconds.
+		/// </summary>
+		public static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 		/// <summary>
 		/// True when the runtime is .NET Framework 1.1 SP1 (1.1.4322.2032) or a later one.

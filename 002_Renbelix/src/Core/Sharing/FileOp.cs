@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 
 using Renbelix.Protocol;
+using Renbelix.Util;
 
 namespace Renbelix.Core.Sharing
 {
@@ -36,7 +37,6 @@ namespace Renbelix.Core.Sharing
 		[field: NonSerialized] public event SuccessHandler SuccessEvent;
 
 		const int BlockSize = 64 * 1024;
-		static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 		FileOpType type;
 		string localFile;
@@ -330,7 +330,7 @@ namespace Renbelix.Core.Sharing
 			{
 				FileChangeInfo info = new FileChangeInfo(attributes);
 				if(info.LastWriteTime != 0)
-					File.SetLastWriteTimeUtc(localFile, Epoch.AddSeconds(info.LastWriteTime));
+					File.SetLastWriteTimeUtc(localFile, GenUtil.Epoch.AddSeconds(info.LastWriteTime));
 				if(info.Attributes != 0)
 					File.SetAttributes(localFile, (FileAttributes)info.Attributes);
 			}
@@ -346,7 +346,7 @@ namespace Renbelix.Core.Sharing
 			CurrentState = State.Deleting;
 			if(File.Exists(localFile))
 			{
-				if(timestamp != 0 && File.GetLastWriteTimeUtc(localFile) > Epoch.AddSeconds(timestamp))
+				if(timestamp != 0 && File.GetLastWriteTimeUtc(localFile) > GenUtil.Epoch.AddSeconds(timestamp))
 				{
 					cancel = true;
 					CurrentState = State.Failed;

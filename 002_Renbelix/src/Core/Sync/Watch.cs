@@ -30,7 +30,6 @@ namespace Renbelix.Core.Sync
 		/// A report that the server has not confirmed within this time is made again.
 		/// </summary>
 		const int ReportTimeoutMinutes = 10;
-		static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		static IWatchValidator validator = new Validator();
 
 		FPath fpath;
@@ -442,7 +441,7 @@ namespace Renbelix.Core.Sync
 					FileChangeInfo change = new FileChangeInfo(fpath.GetRelpath(file.FPath));
 					change.SubscriptionID = subId;
 					change.ChangeType = file.ReportedState;
-					change.LastWriteTime = (int)(file.LastWriteTime.ToUniversalTime() - Epoch).TotalSeconds;
+					change.LastWriteTime = (int)(file.LastWriteTime.ToUniversalTime() - GenUtil.Epoch).TotalSeconds;
 					if(File.Exists(file.FPath.FullPath))
 						change.Attributes = (int)File.GetAttributes(file.FPath.FullPath);
 					changes.Add((Hashtable)change);
