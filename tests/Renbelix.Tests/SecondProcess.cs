@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
@@ -37,6 +39,21 @@ namespace Renbelix.Tests
 					foreach (string entry in Directory.GetFileSystemEntries(Path.GetTempPath(), pattern))
 						if (Directory.Exists(entry)) Directory.Delete(entry, true); else File.Delete(entry);
 			};
+		}
+
+		/// <summary>
+		/// An HTTP server on a free port of 127.0.0.1, started; url is its root.
+		/// </summary>
+		public static HttpListener Listen(out string url)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add(url);
+			listener.Start();
+			return listener;
 		}
 
 		public static Process Start(params string[] args)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -135,13 +134,8 @@ namespace Renbelix.Tests
 		public void XmlRpcCallAndReplyRoundTripAndAFaultIsThrown()
 		{
 			engine = new Engine(new Instance(SecondProcess.App, InstanceType.User), new Type[0]);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			HttpListener server = new HttpListener();
-			server.Prefixes.Add(url);
-			server.Start();
+			string url;
+			HttpListener server = SecondProcess.Listen(out url);
 			byte[] key = Encoding.UTF8.GetBytes("12345678901234567890");
 			new Thread(delegate() { Serve(server, key); }) { IsBackground = true }.Start();
 

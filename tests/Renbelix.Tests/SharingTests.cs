@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Renbelix.Core.Sharing;
 using Renbelix.Core.Sharing.Filters;
@@ -41,13 +40,8 @@ namespace Renbelix.Tests
 		[Fact]
 		public void FileOpUploadsAndDownloadsTheBytesOverHttp()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-			probe.Stop();
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add(url);
-			listener.Start();
+			string url;
+			HttpListener listener = SecondProcess.Listen(out url);
 
 			byte[] bytes = new byte[300000];
 			new Random(1).NextBytes(bytes);
