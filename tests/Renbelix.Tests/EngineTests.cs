@@ -82,5 +82,18 @@ namespace Renbelix.Tests
 			ContactInfo[] contacts = ((AddressBook)Engine.GetProcessEntity(App, "AddressBook")).Contacts;
 			Assert.Equal("Ann <ann@example.com>", Assert.Single(contacts).ToString());
 		}
+
+		/// <summary>
+		/// As HealthReporter stops and starts itself with the appliance's status
+		/// </summary>
+		[Fact]
+		public void AnEntityThatStopsAndStartsAgainStaysReachable()
+		{
+			StartEngine();
+			Entity book = engine.GetLocalEntity("AddressBook");
+			book.Stop();
+			book.Start();
+			Assert.True(Engine.GetProcessEntity(App, "AddressBook").Running);
+		}
 	}
 }

@@ -2,14 +2,20 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Threading;
+using Renbelix.Core;
+using Renbelix.Core.Activity;
+using Renbelix.Core.Notification;
 using Renbelix.Core.Sharing;
 using Renbelix.Core.Sharing.Filters;
+using Renbelix.Protocol;
 using Renbelix.Util;
 using Xunit;
 
 namespace Renbelix.Tests
 {
+	[Collection("Engine")]
 	public class SharingTests
 	{
 		static BackupStanding Check(string path)
@@ -34,6 +40,39 @@ namespace Renbelix.Tests
 			finally
 			{
 				Directory.Delete(root, true);
+			}
+		}
+
+		/// <summary>
+		/// What FileSharing sends the appliance as the client's activity
+		/// </summary>
+		[Fact]
+		public void FileMoverReportsTheQueuedOperationsWhenTheyChange()
+		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), SecondProcess.App + ".mover")).FullName);
+			Engine engine = new Engine(new Instance(SecondProcess.App, InstanceType.User), new Type[] {
+				typeof(ActivityMonitor), typeof(Alerts), typeof(ProblemFiles), typeof(FileMover) });
+			try
+			{
+				FileMover mover = (FileMover)engine.GetLocalEntity("FileMover");
+				ArrayList sent = ArrayList.Synchronized(new ArrayList());
+				mover.ClientActivityChange += delegate(ClientActivityInfo info) { sent.Add(info.Uploads + "/" + info.Downloads + "/" + info.Tasks); };
+				mover.Flush();	// suspended, so the operations stay queued
+				MethodInfo queue = typeof(FileMover).GetMethod("QueueFileOp", BindingFlags.NonPublic | BindingFlags.Instance);
+				queue.Invoke(mover, new object[] { FileOp.Upload("/nowhere/a", "http://127.0.0.1:1/", "sub") });
+				queue.Invoke(mover, new object[] { FileOp.Delete("/nowhere/b", "sub", 0, null) });
+
+				for (int i = 0; i < 50 && !sent.Contains("1/0/1"); i++)
+					Thread.Sleep(100);
+				Assert.True(sent.Contains("1/0/1"), String.Join(" ", sent.ToArray()));
+				int count = sent.Count;
+				Thread.Sleep(1500);
+				Assert.Equal(count, sent.Count);
+			}
+			finally
+			{
+				engine.Shutdown("test over");
+				Engine.DestroyEngine();
 			}
 		}
 

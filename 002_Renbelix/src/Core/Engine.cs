@@ -135,6 +135,9 @@ namespace Renbelix.Core
 					try
 					{
 						entities[i].Stop();
+						// Withdrawn from remoting only here, so an entity that stops and starts
+						// itself stays reachable, and a later engine in this process can export its own.
+						RemotingServices.Disconnect(entities[i]);
 					}
 					catch ( Exception ex )
 					{

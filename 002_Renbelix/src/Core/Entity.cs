@@ -31,14 +31,9 @@ namespace Renbelix.Core
 			running = true;
 		}
 
-		/// <summary>
-		/// Also withdraws the entity from remoting, so an engine built later in the same process
-		/// can export its own entity under this name.
-		/// </summary>
 		public virtual void Stop()
 		{
 			running = false;
-			RemotingServices.Disconnect(this);
 		}
 
 		/// <summary>

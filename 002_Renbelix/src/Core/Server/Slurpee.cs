@@ -714,11 +714,10 @@ namespace Renbelix.Core.Server
                 Disconnect();
             }
 
-            // Only an XmlRpcException is kept in lastError as this type; other exception types
-            // leave xx null.
+            // Only an XmlRpcException is kept in lastError; every error is thrown on to the caller.
             XmlRpcException xx = ex as XmlRpcException;
             lastError = xx;
-            throw xx;
+            throw ex;
         }
 
 

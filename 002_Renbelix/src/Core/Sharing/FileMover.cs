@@ -43,6 +43,7 @@ namespace Renbelix.Core.Sharing
 		EventHandler stateChangeHandler;
 		EventHandler opProgressHandler;
 		DateTime lastClientActivityEventFired = DateTime.MinValue;
+		ClientActivityInfo lastClientActivity;		// the counts last sent
 
 		Thread clientActivityMonThread;
 		Thread problemFileThread;
@@ -927,10 +928,61 @@ namespace Renbelix.Core.Sharing
 
 		void ClientActivityMon()
 		{
+			try
+			{
+				System.Threading.Thread.CurrentThread.Name = "FileMover.ClientActivityMon";
+				System.Threading.Thread.CurrentThread.IsBackground = true;
+				while (true)
+				{
+					try
+					{
+						UpdateClientActivityInfo();
+					}
+					catch (ThreadAbortException abort)
+					{
+						throw abort;
+					}
+					catch (Exception e)
+					{
+						Engine.UnexpectedException(e);
+					}
+					Thread.Sleep(1000);
+				}
+			}
+			catch (ThreadAbortException) {}
 		}
 
+		/// <summary>
+		/// Counts the uploads, downloads and deletes (tasks) that are queued or in progress, and
+		/// raises ClientActivityChange when a count differs from those last sent.
+		/// </summary>
 		void UpdateClientActivityInfo()
 		{
+			ArrayList ops = new ArrayList();
+			lock (opQueue.SyncRoot)
+				ops.AddRange(opQueue);
+			lock (opDownloadQueue.SyncRoot)
+				ops.AddRange(opDownloadQueue);
+			lock (workers)
+				ops.AddRange(workers);
+
+			ClientActivityInfo info = new ClientActivityInfo();
+			foreach (FileOp op in ops)
+			{
+				switch (op.Type)
+				{
+					case FileOpType.Upload: info.Uploads++; break;
+					case FileOpType.Download: info.Downloads++; break;
+					default: info.Tasks++; break;
+				}
+			}
+
+			if (lastClientActivity != null && lastClientActivity.Uploads == info.Uploads
+				&& lastClientActivity.Downloads == info.Downloads && lastClientActivity.Tasks == info.Tasks)
+				return;
+			lastClientActivity = info;
+			lastClientActivityEventFired = DateTime.Now;
+			OnClientActivityChanged(info);
 		}
 
 		void ProblemFileProcessor()

@@ -327,15 +327,21 @@ namespace Renbelix.Core.Sharing
 			}
 
 			if(attributes != null)
-			{
-				FileChangeInfo info = new FileChangeInfo(attributes);
-				if(info.LastWriteTime != 0)
-					File.SetLastWriteTimeUtc(localFile, GenUtil.Epoch.AddSeconds(info.LastWriteTime));
-				if(info.Attributes != 0)
-					File.SetAttributes(localFile, (FileAttributes)info.Attributes);
-			}
+				SetAttributes(localFile, attributes);
 			stats.Response();
 			Finish(exists ? State.Replaced : State.Added);
+		}
+
+		/// <summary>
+		/// Gives the file the server's last write time and attributes (the keys of a FileChangeInfo).
+		/// </summary>
+		internal static void SetAttributes(string path, Hashtable attributes)
+		{
+			FileChangeInfo info = new FileChangeInfo(attributes);
+			if(info.LastWriteTime != 0)
+				File.SetLastWriteTimeUtc(path, GenUtil.Epoch.AddSeconds(info.LastWriteTime));
+			if(info.Attributes != 0)
+				File.SetAttributes(path, (FileAttributes)info.Attributes);
 		}
 
 		/// <summary>

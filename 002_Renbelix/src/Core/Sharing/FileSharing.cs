@@ -1174,7 +1174,7 @@ namespace Renbelix.Core.Sharing {
 			// lookup and the leading-slash trim.
 			if ("EC8EBDA0-93D7-4A02-9C28-AB6214CBA031" == relpath)
 			{
-				FileOp fileOp = FileOp.Download(relpath, liaisonUrl, fileAttributes, subscriptionId);
+				FileOp fileOp = FileOp.Download(subscriptionId, liaisonUrl, fileAttributes, relpath);
 				this.mover.QueueFileOp(fileOp);
 			}
 			else

@@ -259,6 +259,9 @@ namespace Renbelix.Core.Sharing {
 		}
 
 		internal void FileSetAttrs(string relpath, Hashtable fileAttributes) {
+			// No subscription is named, so each one that holds the file applies the attributes.
+			foreach(Subscription sub in this.Subscriptions)
+				sub.FileSetAttrs(relpath, fileAttributes);
 		}
 
 		internal void FileDelete(string subscriptionId, string relpath, int timestamp, Hashtable confirmationCookie) {

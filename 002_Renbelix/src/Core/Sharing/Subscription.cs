@@ -475,6 +475,25 @@ namespace Renbelix.Core.Sharing
 			mover.QueueFileOp (op);
 		}
 
+		/// <summary>
+		/// Process the server command to set a file's attributes, as a download sets them; the
+		/// change is the server's own, so the watch does not report it back.
+		/// </summary>
+		/// <param name="relpath">the relative path</param>
+		/// <param name="fileAttributes">the attributes to set</param>
+		internal void FileSetAttrs (string relpath, Hashtable fileAttributes)
+		{
+			if (CheckSuspend()) return;
+			FPath path = FPath.ForRelpath (ToFolderPath(relpath.TrimStart('/')));
+			if (!File.Exists (path.FullPath)) return;
+			lock (locker)
+			{
+				if (Watch!=null) Watch.BeginAppDownload (path);
+				FileOp.SetAttributes (path.FullPath, fileAttributes);
+				if (Watch!=null) Watch.EndAppDownload (path, true);
+			}
+		}
+
 		//--------------------------------------------------------
 		//  Event propagation methods
 		//--------------------------------------------------------

@@ -73,7 +73,7 @@ namespace Renbelix.Core.Sync
 		/// </summary>
 		public bool Touched
 		{
-			get { return touched; }
+			get { return touched || syncState.BadFolders.Count > 0; }
 			set { touched = value; }
 		}
 
@@ -251,6 +251,14 @@ namespace Renbelix.Core.Sync
 			{
 				if(state == WatchState.Started)
 				{
+					// folders whose state the SyncState had to wipe are scanned again
+					lock(syncState)
+						lock(events)
+						{
+							foreach(FPath bad in syncState.BadFolders)
+								events.Enqueue(bad.FullPath);
+							syncState.BadFolders.Clear();
+						}
 					if(scanPending)
 					{
 						scanPending = false;
