@@ -1,6 +1,6 @@
 // Stand-in for DevComponents.DotNetBar's Bar, ColorScheme and DockSite: a bar shows its items on
 // a plain WinForms ToolStrip (a MenuStrip for a menu bar) and the controls of its container items
-// below it; a dock site stacks the bars docked to one side of a form or control and sizes itself
+// below it, under a caption that shows the bar's Text; a dock site stacks the bars docked to one side of a form or control and sizes itself
 // to them.
 using System;
 using System.Collections;
@@ -15,6 +15,8 @@ namespace DevComponents.DotNetBar
 		private readonly bool menu;
 		private readonly SubItemsCollection items;
 		private readonly ColorScheme colorScheme = new ColorScheme();
+		// A bar that holds controls is a tool window: its Text is shown above them.
+		private readonly Label caption = new Label();
 		// Whether the bar is meant to be shown; Visible also reads the parent's state.
 		internal bool shown = true;
 
@@ -33,6 +35,17 @@ namespace DevComponents.DotNetBar
 			if (side == DockStyle.Left || side == DockStyle.Right)
 				strip.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
 			Controls.Add(strip);
+			caption.AutoSize = false;
+			caption.Height = caption.Font.Height + 6;
+			caption.TextAlign = ContentAlignment.MiddleLeft;
+			caption.BackColor = SystemColors.ActiveCaption;
+			caption.ForeColor = SystemColors.ActiveCaptionText;
+		}
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			caption.Text = Text;
+			base.OnTextChanged(e);
 		}
 
 		public SubItemsCollection Items
@@ -122,6 +135,8 @@ namespace DevComponents.DotNetBar
 			strip.Height = stripHeight;
 			strip.Visible = stripHeight > 0;
 
+			if (controls.Count > 0)
+				controls.Insert(0, caption);
 			SuspendLayout();
 			foreach (Control control in new ArrayList(Controls))
 			{

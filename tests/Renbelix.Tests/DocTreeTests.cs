@@ -37,6 +37,7 @@ namespace Renbelix.Tests
 			Assert.Equal(new string[] { "file Size=10", "folder DisplayName=folder pulse", "file DisplayName=file again",
 				"delete file", "add file again" }, heard.ToArray());
 			Assert.Same(again, top.forPath("/top/folder/file"));
+			Assert.Same(folder, top.forPath("/top/folder/"));	// as ExploreNode names a shared folder
 			Assert.Equal("/top/folder/file", again.Path);
 		}
 

@@ -218,12 +218,12 @@ namespace Renbelix.Client.Doc
 
 		/// <summary>
 		/// The node at a path that starts with "/" and this node's name, as Path gives it below
-		/// this node's parent; null when there is none.
+		/// this node's parent, and may end in "/"; null when there is none.
 		/// </summary>
 		public virtual ENode forPath(string path)
 		{
 			string own = "/" + Name;
-			if (path == own)
+			if (path == own || path == own + "/")
 				return this;
 			if (path.StartsWith(own + "/"))
 			{

@@ -30,6 +30,41 @@ namespace Renbelix.Client.Doc
 		}
 		
 		/// <summary>
+		/// Starts the file list that Detach ends: the monitor's Viewer, filtered to this folder,
+		/// hands what the appliance lists to OnViewChange, and the update thread works it in.
+		/// </summary>
+		public override void Update()
+		{
+			lock (this)
+			{
+				if (eventClient == null)
+				{
+					eventClient = RootNode.Of(this).CreateEventClient();
+					eventId = eventClient.Register(Monitor.GetViewer(), "ViewChange", new RemoteEventHandler(OnViewChange));
+				}
+				Monitor.GetViewer().SetFilter(Relpath);
+
+				if (_updateThread == null)
+				{
+					runUpdateThread = true;
+					_updateThread = new Thread(new ThreadStart(UpdateThread));
+					_updateThread.Name = "FolderNode.UpdateThread";
+					_updateThread.IsBackground = true;
+					_updateThread.Start();
+				}
+			}
+
+			try
+			{
+				Session.RequestFileList(ShareNode.ShareID, Relpath);
+			}
+			catch (Exception x)
+			{
+				Engine.GetEngine().UnexpectedException(x);
+			}
+		}
+
+		/// <summary>
 		/// Unregisters before disposing the event client; a remoting failure while clearing the
 		/// viewer filter is ignored so the update thread still stops.
 		/// </summary>

@@ -41,6 +41,14 @@ namespace Renbelix.Client.Doc
 		}
 
 		/// <summary>
+		/// Versions come with their file's listing, so the folder is updated.
+		/// </summary>
+		public override void Update()
+		{
+			Parent.Update();
+		}
+
+		/// <summary>
 		/// Handle undelete
 		/// </summary>
 		public override void Undelete()

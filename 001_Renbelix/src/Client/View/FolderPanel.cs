@@ -469,6 +469,10 @@ namespace Renbelix.Client.View {
                 commands.Add("folderPurgeVersionsFile", 15);
                 commands.Add("folderPurgeVersionsFolder", 16);
                 commands.Add("folderPurgeVersionsSelected", 17);
+
+                commands.Add("problemRetry", 18);
+                commands.Add("problemRetrySelected", 18);
+                commands.Add("problemRetryAll", 19);
      
                 
                 s_commandIndexes = commands;
@@ -895,7 +899,22 @@ namespace Renbelix.Client.View {
                         RootNode.PostAlert("PurgeVersions.ConfirmMultiple", folders, files);
                     }
                     return;
-                }               
+                }
+
+                case 18:
+                case 19: {
+                    // As ProblemFilesPanel retries them: each problem file goes back to the
+                    // service's mover, and the folder is listed again once.
+                    Renbelix.Core.Sharing.FileMover mover = (Renbelix.Core.Sharing.FileMover)Engine.GetProcessEntity("Renbelix.Service", "FileMover");
+                    foreach (ENode node in ((int)s_commandIndexes[command] == 19) ? FolderNode.Children : nodes) {
+                        FileNode file = node as FileNode;
+                        if (mover != null && file != null && file.NeedsAttention) {
+                            mover.RetryProblemFile(FPath.For(file.LocalPath));
+                        }
+                    }
+                    FolderNode.Update();
+                    return;
+                }
             }
             base.ExecuteCommand(command);
         }

@@ -40,7 +40,7 @@ namespace Renbelix.Core.Sharing
 			// With no filter set, null never equals a trimmed string, so no events are raised.
 			if (filter == relpath.Trim('/'))
 			{
-				OnViewChange(relpath, list);
+				OnViewChange(filter, list);
 			}
 		}
 		
