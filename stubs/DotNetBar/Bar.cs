@@ -1,7 +1,7 @@
 // Stand-in for DevComponents.DotNetBar's Bar, ColorScheme and DockSite: a bar shows its items on
 // a plain WinForms ToolStrip (a MenuStrip for a menu bar) and the controls of its container items
-// below it, under a caption that shows the bar's Text; a dock site stacks the bars docked to one side of a form or control and sizes itself
-// to them.
+// below it, under a caption that shows the bar's Text; a dock site stacks the bars docked to one
+// side of a form or control and sizes itself to them.
 using System;
 using System.Collections;
 using System.Drawing;

@@ -37,12 +37,14 @@ namespace Renbelix.Client.Doc
 		{
 			lock (this)
 			{
+				// one remote call for the service's viewer
+				Renbelix.Core.Sharing.Viewer viewer = Monitor.GetViewer();
 				if (eventClient == null)
 				{
 					eventClient = RootNode.Of(this).CreateEventClient();
-					eventId = eventClient.Register(Monitor.GetViewer(), "ViewChange", new RemoteEventHandler(OnViewChange));
+					eventId = eventClient.Register(viewer, "ViewChange", new RemoteEventHandler(OnViewChange));
 				}
-				Monitor.GetViewer().SetFilter(Relpath);
+				viewer.SetFilter(Relpath);
 
 				if (_updateThread == null)
 				{
