@@ -173,13 +173,16 @@ namespace Renbelix.Client.Doc
 			if ((shareId != Relpath.Trim('/')) || (_updateThread == null))
 				return;
 
-			// The queue is a plain Queue, so producers and StopUpdateThread serialize on this
-			// node's lock.
+			// The queue is a plain Queue, so every access holds its SyncRoot; producers and
+			// StopUpdateThread also serialize on this node's lock.
 			lock (this)
 			{
-				foreach (Hashtable info in updates)
+				lock (updateQueue.SyncRoot)
 				{
-					updateQueue.Enqueue(info);
+					foreach (Hashtable info in updates)
+					{
+						updateQueue.Enqueue(info);
+					}
 				}
 			}
 		}
@@ -202,9 +205,15 @@ namespace Renbelix.Client.Doc
 							
 							// At most 20 updates are applied per batch, so a large burst is spread
 							// over several passes instead of blocking one update for long.
-							for (int i = 0; (updateQueue.Count > 0) && (i < 20); i++)
+							for (int i = 0; i < 20; i++)
 							{
-								Hashtable info = updateQueue.Dequeue() as Hashtable;
+								Hashtable info;
+								lock (updateQueue.SyncRoot)
+								{
+									if (updateQueue.Count == 0)
+										break;
+									info = updateQueue.Dequeue() as Hashtable;
+								}
 								
 								// A missing "isRemoved" key counts as an add or update.
 								if ((info["isRemoved"] != null) && (bool)info["isRemoved"])
@@ -265,7 +274,10 @@ namespace Renbelix.Client.Doc
 				}
 
 				// Pending updates are discarded so a later restart does not replay stale changes.
-				updateQueue.Clear();
+				lock (updateQueue.SyncRoot)
+				{
+					updateQueue.Clear();
+				}
 			}
 		}
 
