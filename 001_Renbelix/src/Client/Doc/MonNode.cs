@@ -276,11 +276,14 @@ namespace Renbelix.Client.Doc
 				Size = CurrentVersion.Size;
 				Date = CurrentVersion.Date;
 				Source = CurrentVersion.Source;
-				OnEndUpdate();
 			}
 			catch(Exception ex)
 			{
 				Engine.GetEngine().UnexpectedException(ex);
+			}
+			finally
+			{
+				OnEndUpdate();
 			}
 		}
 		///<summary>Save this file to local box</summary>
