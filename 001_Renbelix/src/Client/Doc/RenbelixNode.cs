@@ -494,11 +494,11 @@ namespace Renbelix.Client.Doc {
 				return this.clients;
 			}
 			set {
-				// The property bag is given the outgoing array, and only when the length changes
+				// The property bag is given the incoming array, and only when the length changes
 				// or there was none before, which is what marks the property as changed. An
 				// equal-length replacement changes the field but leaves the bag alone.
 				if(this.clients == null || value.Length != this.clients.Length) {
-					this["KnownClients"] = this.clients;
+					this["KnownClients"] = value;
 				}
 				this.clients = value;
 			}
@@ -513,7 +513,7 @@ namespace Renbelix.Client.Doc {
 			}
 			set {
 				if(this.users == null || value.Length != this.users.Length) {
-					this["LocalUsers"] = this.users;
+					this["LocalUsers"] = value;
 				}
 				this.users = value;
 			}
@@ -527,7 +527,7 @@ namespace Renbelix.Client.Doc {
 			}
 			set {
 				if(this.remoteUsers == null || value.Length != this.remoteUsers.Length) {
-					this["RemoteUsers"] = this.remoteUsers;
+					this["RemoteUsers"] = value;
 				}
 				this.remoteUsers = value;
 			}
