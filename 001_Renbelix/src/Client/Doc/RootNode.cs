@@ -430,7 +430,7 @@ namespace Renbelix.Client.Doc {
         }
         
         // if DiscoveryNode is plugged, there's a backup connection
-        if (service && DiscoveryNode.State == Renbelix.Core.Server.ConnectState.Plugged) {
+        if (service && DiscoveryNode != null && DiscoveryNode.State == Renbelix.Core.Server.ConnectState.Plugged) {
           try {
             if (RenbelixNode == null) {
               RenbelixNode = new RenbelixNode(this, ServiceNode);
