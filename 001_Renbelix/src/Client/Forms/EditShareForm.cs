@@ -665,6 +665,13 @@ namespace Renbelix.Client.Forms
 						user.Checked = true;
 					}
 				}
+				else
+				{
+					foreach( TreeNode user in e.Node.Nodes )
+					{
+						user.Checked = false;
+					}
+				}
 			}
 			else if( e.Node.Tag is UserInfo )
 			{
