@@ -176,7 +176,7 @@ namespace Renbelix.Client.Forms {
 				return;
 			}
 			ShareNode shareNode = child as ShareNode;
-			TreeNode treeNode = shareNode.Folder["BrowseNode"] as TreeNode;
+			TreeNode treeNode = shareNode.Folder == null ? null : shareNode.Folder["BrowseNode"] as TreeNode;
 			if (treeNode != null) {
 				treeNode.Remove();
 				Detach(treeNode);
