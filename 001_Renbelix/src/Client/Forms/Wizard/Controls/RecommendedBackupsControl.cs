@@ -275,7 +275,10 @@ namespace Renbelix.Client.Forms.Wizard.Controls
 		private void control_Load(object sender, EventArgs e)
 		{
 			// Load is only fired when the control is made visible !!!! 
-			IsInitializing = false;
+			if (initializing > 0)
+			{
+				IsInitializing = false;
+			}
 		}
 
 		private void folderList_SizeChanged(object sender, EventArgs e)
