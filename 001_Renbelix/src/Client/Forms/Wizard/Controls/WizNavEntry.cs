@@ -19,8 +19,7 @@ namespace Renbelix.Client.Forms.Wizard.Controls
 		private System.ComponentModel.Container components = null;
 
 		/// <summary>
-		/// The three child controls are created with positions but are never added to Controls, so
-		/// only the panel itself appears.
+		/// The three child controls are created with positions and added to Controls.
 		/// </summary>
 		public WizNavEntry()
 		{
@@ -81,6 +80,9 @@ namespace Renbelix.Client.Forms.Wizard.Controls
 			// 
 			// WizNavEntry
 			// 
+			this.Controls.Add(this.checkboxPic);
+			this.Controls.Add(this.label);
+			this.Controls.Add(this.panel);
 			this.Size = new System.Drawing.Size(136, 32);
 		}
 		#endregion
