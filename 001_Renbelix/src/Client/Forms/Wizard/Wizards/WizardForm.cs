@@ -277,14 +277,14 @@ namespace Renbelix.Client.Forms.Wizard.Wizards
 
 		/// <summary>
 		/// Specifies whether or not moving to the next step is to be allowed at this time. The base
-		/// class returns true when there is a following step and the current step is required and completed.
+		/// class returns true when there is a following step and the current step is optional or completed.
 		/// </summary>
 		protected virtual bool AllowNext
 		{
 			get
 			{
 			    return (panelIndex + 1 < panels.Count)
-				  && (currentPanel.isRequired && currentPanel.isCompleted);
+				  && (!currentPanel.isRequired || currentPanel.isCompleted);
 			}
 		}
 	
