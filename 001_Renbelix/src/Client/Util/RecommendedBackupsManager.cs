@@ -44,9 +44,9 @@ namespace Renbelix.Client.Util
 		public RestoreInfo GetRestoreInfoForDisplayName( String displayName )
 		{
 			BackupFolderInfo b = (BackupFolderInfo) info[ displayName ];
-			if( b != null ){
-				// This always reports PLACE_CSIDL with the stored csidl_value, even for entries
-				// built from SpecialAppID, where csidl_value stays 0.
+			if( b != null && b.specialAppID == null ){
+				// This reports PLACE_CSIDL with the stored csidl_value. Entries built from
+				// SpecialAppID, where csidl_value stays 0, fall through to PLACE_NEW.
 				return new RestoreInfo( RestoreType.PLACE_CSIDL, null, b.csidl_value, displayName );
 			}
 			return new RestoreInfo( RestoreType.PLACE_NEW, null, null, displayName );
@@ -229,13 +229,14 @@ namespace Renbelix.Client.Util
 
 				// Filter out any selected path that lies under another selected path, so a parent
 				// folder and its child are not both returned. The test is a case-insensitive
-				// prefix match, so "C:\Docs" also removes "C:\Docs2". Removal works on a copy
-				// because the loops iterate over result.
+				// prefix match on the parent plus a separator (\ or /), so "C:\Docs" does not remove
+				// "C:\Docs2". Removal works on a copy because the loops iterate over result.
 				ArrayList expanded = new ArrayList( result );
 
 				foreach (string path in result) {
 					foreach (string path2 in result) {
-						if (path != path2 && path2.ToLower().StartsWith(path.ToLower())) {
+						string parent = path.ToLower().TrimEnd('\\', '/');
+						if (path != path2 && (path2.ToLower().StartsWith(parent + "\\") || path2.ToLower().StartsWith(parent + "/"))) {
 							Tracer.FormatIf( Tracer.GUI, "SelectedPaths: filtering {0}", path2);
 							expanded.Remove(path2);
 						}
@@ -319,7 +320,7 @@ namespace Renbelix.Client.Util
 				}
 
 				this.name = GenUtil.GetAttributeFromElementWithDefault( el, "displayName", 
-					Shell32.GetShellDisplayNameForPath( pathValue ) );
+					Shell32.GetShellDisplayNameForPath( this.path ) );
 				this.selected = Boolean.Parse( GenUtil.GetAttributeFromElementWithDefault( el, "selected", "false" ) );
 				this.fileClass = GenUtil.GetAttributeFromElementWithDefault( el, "fileClass", null );
 				// The ID defaults to the display name, so name must be set first.
