@@ -64,14 +64,14 @@ namespace Renbelix.Client.View {
 				// IsIDSuppressed decides which one shows, so they never appear together.
 				case "alertDisable":
 				{
-					AlertNode alert = SelectedNodes[0] as AlertNode;
+					AlertNode alert = single ? SelectedNodes[0] as AlertNode : null;
 					if (alert!=null && single && (alert.AlertClass.IsBalloon==true && alert.AlertClass.IsIDSuppressed==false))
 						return TaskState.Normal;
 					return TaskState.Hidden;					
 				}
 				case "alertEnable":
 				{
-					AlertNode alert = SelectedNodes[0] as AlertNode;
+					AlertNode alert = single ? SelectedNodes[0] as AlertNode : null;
 					if (alert!=null && single && (alert.AlertClass.IsBalloon==true && alert.AlertClass.IsIDSuppressed==true))
 						return TaskState.Normal;
 					return TaskState.Hidden;
