@@ -317,7 +317,7 @@ namespace Renbelix.Client.View
                                 Tracer.FormatIf(
                                     Renbelix.Core.Tracer.GUI,
                                     "**** Unexpected condition: share.Monitor.Info.RestoreInfo {0} threw {1} -- something's not quite right..",
-                                    folderRestored.Monitor.Info,
+                                    folderRestored.Monitor != null ? folderRestored.Monitor.Info : null,
                                     ne);
                             }
 
