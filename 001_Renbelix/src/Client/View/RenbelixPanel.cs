@@ -186,7 +186,7 @@ namespace Renbelix.Client.View
     /// <summary>
     /// Applies what the user entered in the wizard. A rename is confirmed first with a 5 second
     /// wait. Email and password failures are reported and skipped, so the remaining steps still
-    /// run. Configure(info) comes last and carries the renamed info.
+    /// run. Configure(info) comes last and carries the renamed info only if the rename was confirmed.
     /// </summary>
     private void ConfigureApplianceFromCW()
     {
@@ -201,8 +201,11 @@ namespace Renbelix.Client.View
       // Check for a change in the Renbelix name
       if(!info.HumanName.Equals(config.RenbelixSetupRenbelixName)) {
         // Works on a clone, so RenbelixNode.Info is not changed until the server confirms.
+        string oldName = info.HumanName;
         info.HumanName = config.RenbelixSetupRenbelixName; // Update the info to change the Renbelix name
-        TargetInfoReceived(info, 5);
+        if(!TargetInfoReceived(info, 5)) {
+          info.HumanName = oldName;
+        }
       }
       try {
         // Register user, no need to send password as the user just set it in the wizard.
