@@ -144,6 +144,12 @@ namespace Renbelix.Client.View
           renbelix = null;
         }
 
+        if (discovery != null)
+        {
+          discovery.PropertyChanged -= new ENode.PropertyChangedHandler(discovery_PropertyChanged);
+          discovery = null;
+        }
+
         if (root != null)
         {
           root.PropertyChanged -= new ENode.PropertyChangedHandler(root_PropertyChanged);
@@ -422,7 +428,7 @@ namespace Renbelix.Client.View
       {
         GoOn.WaitOne();
         // Waiting here after the signal lets a burst of property changes within 200ms fold into
-        // one refresh, because the event is only reset after the refresh runs.
+        // one refresh, because the event is only reset when the refresh starts.
         Thread.Sleep(200); // let it run another 200ms, for multiple updates
         OnUpdateStatus();
       }
@@ -441,6 +447,9 @@ namespace Renbelix.Client.View
       // refresh.
       lock (this)
       {
+        // Reset happens before the refresh reads node state, so any Set that arrives during the
+        // refresh leads to another refresh.
+        GoOn.Reset();
         try
         {
           if (!attached)
@@ -475,9 +484,6 @@ namespace Renbelix.Client.View
           Engine.GetEngine().UnexpectedException(ex);
         }
       
-        // Reset happens after the refresh, so any Set that arrives during the refresh is cleared
-        // too; the refresh has already read the latest node state under the same lock.
-        GoOn.Reset();
       }
     }
   }
