@@ -61,6 +61,15 @@ namespace Renbelix.Controls
 				{
 					components.Dispose();
 				}
+				if (hooked && ParentForm != null)
+				{
+					ParentForm.Move -= new EventHandler(ParentForm_Move);
+					ParentForm.VisibleChanged -= new EventHandler(ParentForm_VisibleChanged);
+				}
+				if (treeForm != null)
+				{
+					treeForm.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}
