@@ -227,6 +227,7 @@ namespace Renbelix.Controls
 				catch (Exception e)
 				{
 					Engine.SuspiciousException(e);
+					typeNames.RemoveRange(typeNames.Count - 2, 2);
 					extMap[tag.ToLower()] = unknownIndex;
 					return unknownIndex;
 				}
