@@ -304,7 +304,7 @@ namespace Renbelix.Res
 
 			int i = 1;
 			foreach (string arg in args)
-				url  += string.Format("?p{0}={1}", i++, arg);
+				url  += string.Format("&p{0}={1}", i++, arg);
 
 			// The trace keeps only the base address, not the account or key.
 			Tracer.FormatIf(Tracer.GUI, "Launching portal.example, URL={0}", url.Split('?')[0]);
