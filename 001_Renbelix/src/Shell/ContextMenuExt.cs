@@ -238,7 +238,7 @@ namespace Renbelix.Shell
 		}
 
 		/// <summary>
-		/// The text is copied without checking cch against its length.
+		/// The text is copied truncated to cch and always NUL-terminated.
 		/// </summary>
 		void IContextMenu.GetCommandString(uint idCmd, GCS uFlags, int reserved, IntPtr name, int cch)
 		{
@@ -250,23 +250,41 @@ namespace Renbelix.Shell
 			switch (uFlags)
 			{
 				case GCS.HELPTEXTW:
-					Marshal.Copy(command.help.ToCharArray(), 0, name, command.help.Length);
+					CopyOut(command.help, name, cch, true);
 					break;
 
 				case GCS.HELPTEXTA:
 					// The narrow forms encode as ASCII, so non-ASCII characters become '?'.
-					byte[] help = Encoding.ASCII.GetBytes(command.help);
-					Marshal.Copy(help, 0, name, help.Length);
+					CopyOut(command.help, name, cch, false);
 					break;
 
 				case GCS.VERBW:
-					Marshal.Copy(command.verb.ToCharArray(), 0, name, command.verb.Length);
+					CopyOut(command.verb, name, cch, true);
 					break;
 
 				case GCS.VERBA:
-					byte[] verb = Encoding.ASCII.GetBytes(command.verb);
-					Marshal.Copy(verb, 0, name, verb.Length);
+					CopyOut(command.verb, name, cch, false);
 					break;
+			}
+		}
+
+		private static void CopyOut(string text, IntPtr name, int cch, bool wide)
+		{
+			if (cch <= 0)
+				return;
+
+			if (wide)
+			{
+				int n = Math.Min(text.Length, cch - 1);
+				Marshal.Copy(text.ToCharArray(), 0, name, n);
+				Marshal.WriteInt16(name, n * 2, (short)0);
+			}
+			else
+			{
+				byte[] bytes = Encoding.ASCII.GetBytes(text);
+				int n = Math.Min(bytes.Length, cch - 1);
+				Marshal.Copy(bytes, 0, name, n);
+				Marshal.WriteByte(name, n, (byte)0);
 			}
 		}
 
