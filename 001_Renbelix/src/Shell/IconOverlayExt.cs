@@ -55,9 +55,11 @@ namespace Renbelix.Shell
 			try
 			{
 				// The overlay icon is the first icon of the assembly holding Engine; the path plus
-				// its NUL is copied without checking cchMax.
+				// its NUL is copied only when it fits within cchMax.
 				string loc = System.Reflection.Assembly.GetAssembly(typeof(Engine)).Location + "\0";
 				char[] id = loc.ToCharArray();
+				if (id.Length > cchMax)
+					return 1;
 				Marshal.Copy(id, 0, iconFile, id.Length);
 				index = 0;
 				flags = ISIOI.ICONFILE | ISIOI.ICONINDEX;
@@ -118,7 +120,7 @@ namespace Renbelix.Shell
 				{
 					using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\Renbelix\\Renbelix Client"))
 					{
-						string setting = regKey.GetValue("ShowOverlayIcons") as string;
+						string setting = regKey != null ? regKey.GetValue("ShowOverlayIcons") as string : null;
 						// Missing key, missing value or unparsable text all leave overlays shown;
 						// only a parsable "false" turns them off.
 						return setting != null ? bool.Parse(setting) : true;
