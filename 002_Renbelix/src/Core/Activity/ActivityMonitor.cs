@@ -61,8 +61,14 @@ namespace Renbelix.Core.Activity
 
 		public override void Start() {
 			this.logger.Start();
-			if (!this.watchdogThread.IsAlive)
+			if (!this.watchdogThread.IsAlive) {
+				if ((this.watchdogThread.ThreadState & ThreadState.Unstarted) == 0) {
+					this.watchdogThread = new Thread(new ThreadStart(Watchdog));
+					this.watchdogThread.Name	= "ActivityMonitor Watchdog";
+					this.watchdogThread.IsBackground = true;
+				}
 				this.watchdogThread.Start();
+			}
 			base.Start();
 		}
 
