@@ -278,7 +278,7 @@ namespace Renbelix.Core
 					reader.XmlResolver = null;
 					doc.Load( reader );
 					XmlNodeList nodeList = doc.SelectNodes( "//value" );
-					SortedList newConfig = new SortedList( nodeList.Count );
+					SortedList newConfig = new SortedList( CaseInsensitiveComparer.Default, nodeList.Count );
 
 					foreach( XmlNode node in nodeList )
 					{
