@@ -131,7 +131,8 @@ namespace Renbelix.Core.Eventing
 			
 					foreach(RemoteEventArgs e in events) {
 
-						RemoteEventHandler recipient = bindingMap[e.BindingID] as RemoteEventHandler;
+						RemoteEventHandler recipient;
+						lock(this) recipient = bindingMap[e.BindingID] as RemoteEventHandler;
 						if(recipient != null)
 						{
 							try
