@@ -94,6 +94,7 @@ namespace Renbelix.Core
 				{
 					if ( timer != null )
 						timer.Change(Timeout.Infinite, Timeout.Infinite);
+					state = State.Idle;
 				}
 			}
 
