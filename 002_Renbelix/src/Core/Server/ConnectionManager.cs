@@ -162,8 +162,9 @@ namespace Renbelix.Core.Server
         
         protected void OnStateChange(ConnectState newState, int progress)
         {
-            if(stateChange!=null) {
-                stateChange(new RemoteEventArgs(this,"StateChange",newState,progress));
+            RemoteEventHandler handler=stateChange;
+            if(handler!=null) {
+                handler(new RemoteEventArgs(this,"StateChange",newState,progress));
             }
         }        
         
@@ -202,10 +203,16 @@ namespace Renbelix.Core.Server
                     SelectedXml=String.Empty;
                 }
             }
-            // A thread that has finished cannot be started again, so a Start after Stop leaves the
-            // watchdog stopped.
-            if(!watchdogThread.IsAlive)
+            // A thread that has finished cannot be started again, so a Start after Stop makes a new
+            // watchdog.
+            if(!watchdogThread.IsAlive) {
+                if((watchdogThread.ThreadState & ThreadState.Unstarted)==0) {
+                    watchdogThread=new Thread(new ThreadStart(Watchdog));
+                    watchdogThread.Name="ConnectionManager Watchdog";
+                    watchdogThread.IsBackground=true;
+                }
                 watchdogThread.Start();
+            }
             base.Start();
         }
 
