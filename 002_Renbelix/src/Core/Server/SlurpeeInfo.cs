@@ -85,12 +85,12 @@ namespace Renbelix.Core.Server
     }
 
     /// <summary>
-    /// The copy is made by a round trip through GetXml. MessageType is not carried over, and
-    /// IsChanged starts false on the copy.
+    /// The copy is made by a round trip through GetXml that leaves null fields out, so they stay
+    /// null. MessageType is not carried over, and IsChanged starts false on the copy.
     /// </summary>
     public SlurpeeInfo Clone()
     {
-        return new SlurpeeInfo(GetXml(), DiscoverEndPoint, _isRemote);
+        return new SlurpeeInfo(GetXml(true), DiscoverEndPoint, _isRemote);
     }
 
     /// <summary>
@@ -120,6 +120,15 @@ namespace Renbelix.Core.Server
     /// </summary>
     public string GetXml()
     {
+      return GetXml(false);
+    }
+
+    /// <summary>
+    /// With skipNulls a null field is left out, so LoadFromXmlString reads it back as null
+    /// instead of as an empty string.
+    /// </summary>
+    private string GetXml(bool skipNulls)
+    {
       StringWriter sw = new StringWriter(new System.Text.StringBuilder());
       XmlTextWriter wr = new XmlTextWriter(sw);
       wr.WriteStartDocument();
@@ -135,7 +144,7 @@ namespace Renbelix.Core.Server
           foreach (string attribute in element_data.Keys)
           {
             FieldInfo fi = element_data[attribute] as FieldInfo;
-            if (fi != null)
+            if (fi != null && (!skipNulls || fi.GetValue(this) != null))
               wr.WriteAttributeString(attribute, fi.GetValue(this) as string);
           }
         }
