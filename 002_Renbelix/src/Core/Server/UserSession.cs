@@ -40,7 +40,9 @@ namespace Renbelix.Core.Server
 
       // The call passes connectRequired false and disconnectOnError true. It must not go through
       // the renewal path for fault 10, which itself calls this method.
-      XmlRpcResponse response = PostRequest(request, false, true, Tracer.PROTOCOL_CLIENT);
+      request.Validator = Validator;
+      request.ID = this.ID;
+      XmlRpcResponse response = this.Slurpee.PostRequest(request, false, true, Tracer.PROTOCOL_CLIENT);
 
       if (response == null || !(response.ReturnValue is string))
         throw new ProtocolViolationException("Null response from UserSession#CreateUserSession");
