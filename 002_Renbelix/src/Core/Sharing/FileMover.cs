@@ -678,6 +678,7 @@ namespace Renbelix.Core.Sharing
 					catch ( Exception e )
 					{
 						Tracer.FormatIf(Tracer.FILE_MOVER, e.Message);
+						fileNotOpenable = true;
 					}
 
 					WatchedFile wf = w.SyncState.WatchFile(FPath.For(op.LocalFile));
@@ -1006,10 +1007,11 @@ namespace Renbelix.Core.Sharing
 						ArrayList probFiles = this.ProblemFiles.GetProblemFileOps();
 						foreach(FileOp op in probFiles)
 						{
-							// Inaccessible files and ops still uploading are left in ProblemFiles.
+							// Inaccessible files and ops still queued or uploading are left in ProblemFiles.
 							// All others are removed and queued again on each period.
 							if (op.FileClass != FileOpClass.Inaccessible && 
-							    op.CurrentState != FileOp.State.Uploading)
+							    op.CurrentState != FileOp.State.Uploading &&
+							    op.CurrentState != FileOp.State.Queued)
 							{
 							Tracer.FormatIf(Tracer.PROBLEM_FILES || Tracer.FILE_MOVER,
 									"Retry problem file '{0}'", op.LocalFile);
