@@ -185,7 +185,7 @@ namespace Renbelix.Core.Sharing {
 			{
 				ArrayList monitorList = new ArrayList();
 				// Detached monitors are left out here, while Monitors returns every known monitor.
-				foreach(Monitor monitor in this.monitors.Values) if (monitor.Attached) monitorList.Add(monitor);
+				foreach(Monitor monitor in this.Monitors) if (monitor.Attached) monitorList.Add(monitor);
 				return (Monitor[]) monitorList.ToArray(typeof(Monitor));
 			}
 		}
@@ -651,7 +651,7 @@ namespace Renbelix.Core.Sharing {
 		/// <returns>The Monitor that contains the subscription, if any; otherwise null.</returns>
 		private Monitor FindMonitor(string subId)
 		{
-			foreach(Monitor monitor in this.monitors.Values)
+			foreach(Monitor monitor in this.Monitors)
 			{
 				foreach(Subscription sub in monitor.Subscriptions)
 				{
@@ -752,7 +752,7 @@ namespace Renbelix.Core.Sharing {
 
 					// remove unknown monitors
 					// copy to prevent collection modified error (updates will be detected later)
-					ArrayList monitors = new ArrayList(this.monitors.Values);
+					ArrayList monitors = new ArrayList(this.Monitors);
 					foreach (Monitor monitor in monitors)
 					{
 						if (activeMonitors[monitor.MonId] == null)
@@ -860,15 +860,16 @@ namespace Renbelix.Core.Sharing {
 			{
 				try
 				{
-					// numToReport is read and then cleared without a lock; a GetChanges call that
-					// lands between the check and the reset is dropped and only picked up by a
-					// later call.
-					if (this.numToReport > 0) this.ReportChanges();
-					this.numToReport = 0;
-					// Reset happens before the wait, so a Set from GetChanges made while
-					// ReportChanges was running is discarded; the loop then wakes after at most
-					// 5000 ms, or sooner on the next Set.
+					// Reset happens before the check, so a Set from GetChanges made while
+					// ReportChanges is running stays signalled and the loop runs again at once.
 					this.reportEvent.Reset();
+					if (this.numToReport > 0) this.ReportChanges();
+					// numToReport is cleared only when no GetChanges call arrived meanwhile;
+					// GetChanges takes the same lock.
+					lock (this.reportEvent)
+					{
+						if (!this.reportEvent.WaitOne(0, false)) this.numToReport = 0;
+					}
 					// The timeout means the loop runs at least every five seconds even with no
 					// signal, but it only reports when numToReport was set above zero.
 					this.reportEvent.WaitOne(5000, true);
@@ -939,8 +940,11 @@ namespace Renbelix.Core.Sharing {
 			Tracer.FormatIf(Tracer.SHARING && Tracer.PERIODIC, "GetChanges({0})", numChanges);
 			// This only records the number and wakes the reporter thread; the real counting runs
 			// on ChangeReporter so no remote call is made from inside a monitor event.
-			this.numToReport = numChanges;
-			this.reportEvent.Set();
+			lock (this.reportEvent)
+			{
+				this.numToReport = numChanges;
+				this.reportEvent.Set();
+			}
 		}
 
 		/// <summary>
