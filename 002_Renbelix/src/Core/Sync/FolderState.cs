@@ -209,9 +209,9 @@ namespace Renbelix.Core.Sync
 					this.DBStats.Idle = value;
 					if (Idle)
 					{
-						// Entering idle zeroes the count. That set does not touch Idle, because
-						// the Idle setter has already stored the new value.
-						UnsynchCount = 0;
+						// Entering idle zeroes the stored count directly, so the count setter
+						// does not clear Idle again.
+						this.DBStats.UnsynchCount = 0;
 					}
 				}
 			}
@@ -431,10 +431,10 @@ namespace Renbelix.Core.Sync
 						{ // match equal instances of the path, not just the same key (which is possible)
 							break;
 						}
+						result = null;
 					}
 					
-					// If no path matched, result holds the last scanned object, not null, whenever
-					// the key matched anything.
+					// If no path matched, result is null.
 					if (result != null)
 					{
 						result.Home = this;
@@ -713,6 +713,7 @@ namespace Renbelix.Core.Sync
 			// loop.
 			Defragging = true; // this stops us from handing out changes while copying
 			TotalWritesSinceDefrag = 0; // restart write accumulation while we defrag
+			ObjectContainer newcon = null;
 			try
 			{
 				Tracer.TraceIf(Tracer.SYNC_DB, "Defragmenting FolderState database ", Name);
@@ -723,7 +724,7 @@ namespace Renbelix.Core.Sync
 					// Deleting first ensures the copy starts from an empty file rather than
 					// merging into an old one.
 					File.Delete(bakfile);
-					ObjectContainer newcon = Db4o.OpenFile(bakfile);
+					newcon = Db4o.OpenFile(bakfile);
 					
 					DateTime blockStart = DateTime.Now;
 					Query items = Database.Query();
@@ -772,6 +773,7 @@ namespace Renbelix.Core.Sync
 					// The next access reopens the new file.
 					CloseDB(false);
 					newcon.Close();
+					newcon = null;
 					File.Delete(Filespec);
 					File.Move(bakfile, Filespec);
 				}
@@ -783,6 +785,10 @@ namespace Renbelix.Core.Sync
 			}
 			finally
 			{
+				if (newcon != null)
+				{
+					try { newcon.Close(); } catch (Exception x) { Engine.SuspiciousException(x); }
+				}
 				Defragging = false;
 			}
 		}
