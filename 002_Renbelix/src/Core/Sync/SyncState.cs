@@ -408,6 +408,7 @@ namespace Renbelix.Core.Sync
 			// The counter is reset before copying, so a failed or aborted run waits for another
 			// DefragThreshold writes before retrying.
 			TotalWritesSinceDefrag = 0;
+			ObjectContainer newDB = null;
 
 			try
 			{
@@ -420,7 +421,7 @@ namespace Renbelix.Core.Sync
 					string bakname = Filespec + ".bak";
 					File.Delete(bakname);
 
-					ObjectContainer newDB = Db4o.OpenFile(bakname);
+					newDB = Db4o.OpenFile(bakname);
 
 					DateTime querystart = DateTime.Now;
 					Query query = database.Query();
@@ -465,11 +466,14 @@ namespace Renbelix.Core.Sync
 					newDB.Ext().Purge();
 					database.Close();
 					newDB.Close();
+					newDB = null;
 					// The old file is closed before it is deleted and the copy renamed over it;
 					// the store is reopened under the same Filespec.
 					File.Delete(Filespec);
 					File.Move(bakname, Filespec);
 					database = Db4o.OpenFile(Filespec);
+					foreach(HFolder folder in Folders)
+						folder.WatchedFolder = null;
 				}
 				Tracer.FormatIf(Tracer.SYNC_DB, "SyncState {0} database defragmented in {1}", Name, (DateTime.Now - startTime).ToString());
 			}
@@ -479,6 +483,8 @@ namespace Renbelix.Core.Sync
 			}
 			finally
 			{
+				if(newDB != null)
+					newDB.Close();
 				Defragging = false;
 			}
 		}
