@@ -175,7 +175,7 @@ namespace Renbelix.Core
 		{
 			get
 			{
-				return Engine!=null && Engine.Config.Get("Tracer.EchoToFile", false);
+				return Engine!=null && Engine.Config!=null && Engine.Config.Get("Tracer.EchoToFile", false);
 			}
 		}
 
@@ -202,6 +202,7 @@ namespace Renbelix.Core
                     Thread.CurrentThread.Name,
                     AppDomain.GetCurrentThreadId(), Thread.CurrentThread.GetHashCode(),
                     msg);
+                Debug.WriteLine(temp);
             }
             // Send to File
             if (EchoToFile && Log != null)
