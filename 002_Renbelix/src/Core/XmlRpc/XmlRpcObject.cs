@@ -49,9 +49,9 @@ namespace Renbelix.Core.XmlRpc {
                     case System.TypeCode.Decimal:
                         type = "double";
                         double y = System.Convert.ToDouble(o);
-                        // ToString uses the current culture, so a comma decimal separator can
-                        // appear in the output; double.Parse below uses the culture too.
-                        text = y.ToString();
+                        // ToString uses the invariant culture, so the decimal separator is always
+                        // a period; double.Parse below uses the invariant culture too.
+                        text = y.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case System.TypeCode.Char:
                     case System.TypeCode.SByte:
@@ -181,7 +181,7 @@ namespace Renbelix.Core.XmlRpc {
                     value = (xml.InnerText.Equals("1")) ? true : false;
                     break;
                 case 5: // "double":
-                    value = double.Parse(xml.InnerText);
+                    value = double.Parse(xml.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case 6: // "datetime.iso8601":
                     value = System.DateTime.ParseExact(xml.InnerText, "yyyyMMdd\"T\"HH:mm:ss", null);
