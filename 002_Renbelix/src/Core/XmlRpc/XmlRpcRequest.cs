@@ -184,9 +184,9 @@ namespace Renbelix.Core.XmlRpc
         }
         catch (WebException e)
         {
-          // Timeouts are recognised only by the text "timed-out" in the exception message; a
-          // timeout reported with any other wording is rethrown even when ignoreTimeout is set.
-          bool timedOut = (0 <= e.Message.IndexOf("timed-out"));
+          // Timeouts are recognised by the exception status, or by the text "timed-out" in the
+          // exception message.
+          bool timedOut = (e.Status == WebExceptionStatus.Timeout || 0 <= e.Message.IndexOf("timed-out"));
           Profile.ErrorReceived(e, DateTime.UtcNow - start, reqb.Length, methodName, timedOut, ignoreTimeout);
 
           if (timedOut && ignoreTimeout)
