@@ -480,8 +480,9 @@ namespace Renbelix.Util {
 		}
 
 		public override string ToString() {
-			// Reading advances the stream, so this consumes values from the current position and
-			// does not rewind; a second call shows only what the first left unread.
+			// Values are read from the current position, which is restored afterwards, so this
+			// does not consume them.
+			long pos = strm.Position;
 			StringBuilder msg = new StringBuilder((int)strm.Length);
 			object obj = null;
 			try {
@@ -491,6 +492,7 @@ namespace Renbelix.Util {
 			} catch (Exception e) {
 				Engine.SuspiciousException(e);
 			}
+			strm.Position = pos;
 			return msg.ToString();
 		}
 	}
