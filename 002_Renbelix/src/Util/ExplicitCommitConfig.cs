@@ -29,6 +29,7 @@ namespace Renbelix.Util
 		/// Set when a cached value changes and cleared only by a successful commit.
 		/// </summary>
 		private bool dirty = false;
+		private Hashtable changedKeys = new Hashtable();
 
 		public ExplicitCommitConfig() {
 			config = Engine.GetEngine().Config;
@@ -64,6 +65,7 @@ namespace Renbelix.Util
 				// the cache dirty. A key that has never been read compares against null.
 				if ( (string)props[key] != value) {
 					props[key] = value;
+					changedKeys[key] = true;
 					dirty = true;
 				}
 			} finally {
@@ -77,11 +79,12 @@ namespace Renbelix.Util
 			if (dirty) {
 				Monitor.Enter(props);
 				try {
-					// Every cached key is written back, including ones that were only read and
-					// never changed.
-					foreach (string key in props.Keys) {
+					// Only keys changed through Set are written back; keys that were only read
+					// are left as they are in config.
+					foreach (string key in changedKeys.Keys) {
 						config.Set( key, (string)props[key] );
 					}				
+					changedKeys.Clear();
 					dirty = false;
 				} finally {
 					Monitor.Exit(props);
