@@ -194,13 +194,12 @@ namespace Renbelix.Util
 			}
 			else
 			{
-				if (children.Contains(lowered_code))
+				lock (children)
 				{
 					WeakReference weak_result = (WeakReference) children[lowered_code];
-					if (weak_result.IsAlive)
+					result = weak_result == null ? null : (FPath) weak_result.Target;
+					if (result != null)
 					{
-						result = (FPath) weak_result.Target;
-						
 						// Only an input that is not all lowercase replaces the stored name, so a
 						// mixed-case spelling can overwrite the case taken from disk.
 						if (result.Name != name && lowered != name)
@@ -270,7 +269,14 @@ namespace Renbelix.Util
 
 		private void FinalizingChild(int code)
 		{
-			this.children.Remove(code);
+			lock (this.children)
+			{
+				// Removes the entry only while it still refers to a collected path, so an
+				// entry for a newer instance under the same code is kept.
+				WeakReference weak = (WeakReference) this.children[code];
+				if (weak != null && !weak.IsAlive)
+					this.children.Remove(code);
+			}
 		}
 	}
 
