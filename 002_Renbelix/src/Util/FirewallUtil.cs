@@ -99,7 +99,7 @@ namespace Renbelix.Util {
 		private static extern bool IsOpen(string name, int externalPort, bool isUdp);
 
 		[DllImport ("Renbelix.Firewall.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto, EntryPoint="GetIpAddress")]
-		private static extern bool GetIpAddress([MarshalAs(UnmanagedType.LPWStr)] string name, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_ARRAY)] ref String[] names, ref int max);
+		private static extern bool GetIpAddress([MarshalAs(UnmanagedType.LPWStr)] string name, [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType=VarEnum.VT_BSTR)] ref String[] names, ref int max);
 
 		public static string[] GetConnectionIpAddresses(string name) {
 			// Gives the native call an array of 1000 slots. The native code may rewrite max, and
