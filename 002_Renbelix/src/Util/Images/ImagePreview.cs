@@ -558,12 +558,14 @@ namespace Renbelix.Util.Images {
                 stream = file.OpenRead();
                 // Try image.
                 try {
-                    // The stream is closed right after decoding; keep that in mind if this code
-                    // changes, because GDI+ bitmaps decoded from a stream can rely on the stream
-                    // staying open.
+                    // The decoded image is copied into a new Bitmap before the stream closes,
+                    // because a GDI+ bitmap decoded from a stream relies on the stream staying
+                    // open.
                     using(stream) {
                         // Read image from file
-                        image = (Bitmap) Image.FromStream(stream);
+                        using(Image streamImage = Image.FromStream(stream)) {
+                            image = new Bitmap(streamImage);
+                        }
                     }
                 }
                 catch(OutOfMemoryException) {
