@@ -45,9 +45,8 @@ namespace Renbelix.Protocol
 		/// </param>
 		protected InfoObject(Hashtable info)
 		{
-			// Any exception is written to the console and swallowed. The caller still gets an
-			// object, partly filled: properties set before the failing one keep their values, and
-			// the rest stay at their field defaults.
+			// Any exception is written to the console and swallowed. A value that does not fit its
+			// property leaves only that property unset; the other properties are still read.
 			try
 			{
 				// With a null table the id stays null. GetHashCode then throws, because it calls
@@ -74,62 +73,70 @@ namespace Renbelix.Protocol
 				// Iterate through all the properties
 				foreach (PropertyInfo infoProperty in infoProperties)
 				{
-					// For each custom attribute that is an InfoPropertyAttribute
-					foreach (object propertyAttribute in infoProperty.GetCustomAttributes(true))
+					try
 					{
-						// Properties without an InfoPropertyAttribute are skipped. This includes
-						// ID, whose value travels only under the literal "id" key.
-						InfoPropertyAttribute att = propertyAttribute as InfoPropertyAttribute;
-
-						// If it is one of ours
-						if(att != null)
+						// For each custom attribute that is an InfoPropertyAttribute
+						foreach (object propertyAttribute in infoProperty.GetCustomAttributes(true))
 						{
-							// If the specified data contains our attribute
-							if(info.Contains(att.Key) && info[att.Key] != null)
-							{
-								// If the property is a subclass of InfoObject
-								if(infoProperty.PropertyType.IsSubclassOf(typeof(InfoObject)))
-								{
-									// Get the Hashtable representing the property
-									Hashtable infoHash = info[att.Key] as Hashtable;
+							// Properties without an InfoPropertyAttribute are skipped. This includes
+							// ID, whose value travels only under the literal "id" key.
+							InfoPropertyAttribute att = propertyAttribute as InfoPropertyAttribute;
 
-									// If the property hashtable contains info
-									if(infoHash != null && infoHash.Count > 0)
+							// If it is one of ours
+							if(att != null)
+							{
+								// If the specified data contains our attribute
+								if(info.Contains(att.Key) && info[att.Key] != null)
+								{
+									// If the property is a subclass of InfoObject
+									if(infoProperty.PropertyType.IsSubclassOf(typeof(InfoObject)))
 									{
-										// Get the constructor used to instantiate the property
-										ConstructorInfo constructorInfo = infoProperty.PropertyType.GetConstructor(new Type[] { typeof(Hashtable) } );
+										// Get the Hashtable representing the property
+										Hashtable infoHash = info[att.Key] as Hashtable;
+
+										// If the property hashtable contains info
+										if(infoHash != null && infoHash.Count > 0)
+										{
+											// Get the constructor used to instantiate the property
+											ConstructorInfo constructorInfo = infoProperty.PropertyType.GetConstructor(new Type[] { typeof(Hashtable) } );
 										
-										// Instantiate the property and set its value
-										infoProperty.SetValue(this, constructorInfo.Invoke( new object[] { infoHash } ), null);
+											// Instantiate the property and set its value
+											infoProperty.SetValue(this, constructorInfo.Invoke( new object[] { infoHash } ), null);
+										}
+										// Otherwise, the property is being set to null
+										else
+										{
+											// A nested object sent as an empty or non-Hashtable value
+											// clears the property to null. It is not left unchanged.
+											infoProperty.SetValue(this, null, null);
+										}
 									}
-									// Otherwise, the property is being set to null
+									// Else if the property is an enumeration
+									else if(infoProperty.PropertyType.IsEnum)
+									{
+										// Set the property to the enumeration value
+										infoProperty.SetValue(this, Enum.Parse(infoProperty.PropertyType, info[att.Key].ToString()), null);
+									}
 									else
 									{
-										// A nested object sent as an empty or non-Hashtable value
-										// clears the property to null. It is not left unchanged.
-										infoProperty.SetValue(this, null, null);
+										// Set the property to the value in the hashtable
+										infoProperty.SetValue(this, info[att.Key], null);
 									}
-								}
-								// Else if the property is an enumeration
-								else if(infoProperty.PropertyType.IsEnum)
-								{
-									// Set the property to the enumeration value
-									infoProperty.SetValue(this, Enum.Parse(infoProperty.PropertyType, info[att.Key].ToString()), null);
-								}
-								else
-								{
-									// Set the property to the value in the hashtable
-									infoProperty.SetValue(this, info[att.Key], null);
-								}
-							} /* No else: Leave the property unchanged */
+								} /* No else: Leave the property unchanged */
+							}
 						}
+					}
+					catch(Exception ex)
+					{
+						// A value that does not fit this property is written to the console and leaves only
+						// this property unset; the other properties are still read.
+						Console.WriteLine(ex.ToString());
 					}
 				}
 			}
 			catch(Exception ex)
 			{
-				// No exception leaves this constructor. A type mismatch between a table value and
-				// a property type therefore shows up only as console output and an unset property.
+				// No exception leaves this constructor.
 				string str = ex.ToString();
 				Console.WriteLine(str);
 			}
