@@ -293,9 +293,8 @@ namespace Renbelix.Core.Work
 							object result = 0;
 							if ( null != clientWorkInfo ) {
 								result = DoActivity ( clientWorkInfo.Method, clientWorkInfo.Args );
-								// Only work marked Confirm is reported back; the result is always
-								// true, because DoActivity catches handler failures instead of
-								// passing them on.
+								// Only work marked Confirm is reported back; DoActivity passes
+								// handler failures on, so failed work is never confirmed.
 								if ( true == clientWorkInfo.Confirm ) {
 									clientWorkInfo.Result = result;
 									PutWork( clientWorkInfo );
@@ -378,6 +377,7 @@ namespace Renbelix.Core.Work
 				} // end switch
 			} catch ( Exception e ) {
 				Engine.GetEngine().UnexpectedException(e);
+				throw;
 			}
 			return result;
 		} // end DoActivity
@@ -537,6 +537,7 @@ namespace Renbelix.Core.Work
 				} // end switch
 			} catch ( Exception e ) {
 				Engine.GetEngine().UnexpectedException(e);
+				throw;
 			}
 
 			return result;
