@@ -380,9 +380,12 @@ namespace Renbelix.Client.Forms.Wizard.Controls
 				{
 					RecommendedBackupsManager.BackupFolderInfo per = (RecommendedBackupsManager.BackupFolderInfo) list.GetByIndex(i);
 				
-					// Plain prefix match ignoring case, so "C:\Data" also counts as a parent of
-					// "C:\Database". Two identical paths hide each other.
-					if(sel.path.ToLower().StartsWith(per.path.ToLower()))
+					// Prefix match ignoring case on the other path plus a separator (\ or /), so
+					// "C:\Data" is a parent of "C:\Data\Old" but not of "C:\Database". Two identical
+					// paths hide each other.
+					string parentPath = per.path.ToLower().TrimEnd('\\', '/');
+					string selPath = sel.path.ToLower();
+					if(selPath == parentPath || selPath.StartsWith(parentPath + "\\") || selPath.StartsWith(parentPath + "/"))
 					{
 						parent = per;
 						break;
