@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Renbelix.Client.Forms;
+using Renbelix.Client.Util;
 using Xunit;
 
 namespace Renbelix.Tests
@@ -52,6 +54,23 @@ namespace Renbelix.Tests
 				Assert.Equal("old", dlg.OldPassword);
 				Assert.Equal("new", dlg.Password);
 			}
+		}
+
+		[Fact]
+		public void TheSuggestedBackupsLeaveOutOnlyAFolderInsideAnotherSelectedOne()
+		{
+			string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "<Data>"
+				+ "<Folder displayName=\"Docs\" csidl_hex=\"5\" pathFormat=\"{0}/Docs\" selected=\"true\"/>"
+				+ "<Folder displayName=\"Docs2\" csidl_hex=\"5\" pathFormat=\"{0}/Docs2\" selected=\"true\"/>"
+				+ "<Folder displayName=\"Old\" csidl_hex=\"5\" pathFormat=\"{0}/Docs/Old\" selected=\"true\"/>"
+				+ "</Data>");
+			RecommendedBackupsManager suggested = new RecommendedBackupsManager();
+			suggested.InitFromXMLFile(file);
+			File.Delete(file);
+
+			Assert.Equal(new string[] { home + "/Docs", home + "/Docs2" }, suggested.SelectedPaths.OrderBy(p => p));
 		}
 	}
 }

@@ -64,6 +64,16 @@ namespace Renbelix.Tests
 		}
 
 		[Fact]
+		public void AnAlertPanelWithNoAlertSelectedOffersNeitherSilencingTask()
+		{
+			using (AlertPanel panel = new AlertPanel())
+			{
+				Assert.Equal(GridPanel.TaskState.Hidden, panel.QueryContext("alertDisable"));
+				Assert.Equal(GridPanel.TaskState.Hidden, panel.QueryContext("alertEnable"));
+			}
+		}
+
+		[Fact]
 		public void AGridPanelListsItsNodesChildrenAndHearsTheirChangesUntilDetached()
 		{
 			ENode book = new ENode(null, "book");

@@ -94,6 +94,21 @@ namespace Renbelix.Tests
 			book.Stop();
 			book.Start();
 			Assert.True(Engine.GetProcessEntity(App, "AddressBook").Running);
+			// as QueueLog starts a stopped ActivityMonitor again
+			Entity monitor = engine.GetLocalEntity("ActivityMonitor");
+			monitor.Stop();
+			monitor.Start();
+			Assert.True(monitor.Running);
+		}
+
+		[Fact]
+		public void ASettingReadBackFromTheConfigFileIsFoundWhateverTheCaseOfItsKey()
+		{
+			StartEngine().Config.Set("Discovery.Port", 9870);
+			engine.Shutdown("restart");
+			Engine.DestroyEngine();
+
+			Assert.Equal(9870, StartEngine().Config.Get("discovery.port", 0));
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Globalization;
+using System.Threading;
 using System.Xml;
 using Renbelix.Core.XmlRpc;
 using Renbelix.Protocol;
@@ -34,6 +36,42 @@ namespace Renbelix.Tests
 			Assert.Equal(true, back["remote"]);
 			Assert.Equal(2, back["action"]);
 			Assert.False(back.ContainsKey("publicKey"));
+		}
+
+		[Fact]
+		public void AValueThatDoesNotFitItsPropertyLeavesTheOtherPropertiesRead()
+		{
+			Hashtable table = new Hashtable();
+			table["id"] = "c-1";
+			table["name"] = 5;
+			table["protocolVersion"] = "2.1";
+			table["remote"] = true;
+
+			ClientInfo info = new ClientInfo(table);
+
+			Assert.Null(info.Name);
+			Assert.Equal("2.1", info.ProtocolVersion);
+			Assert.True(info.Remote);
+		}
+
+		[Fact]
+		public void ADoubleInAReplyIsReadWithAPointOnAMachineThatWritesACommaAndWrittenWithAPoint()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml("<methodResponse><params><param><value><double>1.5</double></value></param></params></methodResponse>");
+				Assert.Equal(1.5, new XmlRpcResponse(doc).ReturnValue);
+				XmlRpcRequest call = new XmlRpcRequest("client.setMetadata");
+				call.AddParam(1.5);
+				Assert.Contains("<double>1.5</double>", call.ToString());
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }

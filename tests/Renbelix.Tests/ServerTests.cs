@@ -75,6 +75,8 @@ namespace Renbelix.Tests
 			Assert.Equal("Den", found.Info.HumanName);
 			Assert.Equal("127.0.0.1 [DHCP]", found.Info.AddressString);
 			Assert.Equal(LicenseStatus.None, found.Info.LicenseStatus);
+			// the stand-in sends no protocol version: the selection's copy keeps the default
+			Assert.Equal("1.0", manager.Selected.Info.ProtocolVersion);
 			Assert.Equal(RenbelixState.Detected, found.State);
 			Assert.Same(found, manager.Selected);
 			Assert.Equal(ConnectState.NeedLicense, manager.State);

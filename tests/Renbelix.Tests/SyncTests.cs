@@ -42,6 +42,18 @@ namespace Renbelix.Tests
 		}
 
 		[Fact]
+		public void AFolderStateWithUnsyncedItemsGoesIdleWithACountOfZero()
+		{
+			string folder = NewFolder("idle");
+			FolderState state = FolderState.GetFolderState(FPath.For(Path.Combine(folder, "Docs")), folder);
+			state.UnsynchCount = 3;
+			state.Idle = true;
+			Assert.True(state.Idle);
+			Assert.Equal(0, state.UnsynchCount);
+			state.Dispose();
+		}
+
+		[Fact]
 		public void WatchReportsAFileItFindsUntilTheServerConfirmsIt()
 		{
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder("data"));
