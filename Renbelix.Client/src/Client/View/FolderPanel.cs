@@ -676,8 +676,8 @@ namespace Renbelix.Client.View {
                                             );
                                             continue;
                                         }
-                                    } catch (Exception unexpectedFix1) {
-                                        Tracer.FormatIf(Tracer.GUI, unexpectedFix1.Message);
+                                    } catch (Exception ex) {
+                                        Tracer.FormatIf(Tracer.GUI, ex.Message);
                                     }
                                     // An existing folder of the same name is merged into only
                                     // after the user answers Yes.
@@ -711,8 +711,8 @@ namespace Renbelix.Client.View {
                                                     );
                                                     continue;
                                                 }
-                                            } catch (Exception unexpectedSDFix1) {
-                                                Tracer.FormatIf(Tracer.GUI, unexpectedSDFix1.Message);
+                                            } catch (Exception ex) {
+                                                Tracer.FormatIf(Tracer.GUI, ex.Message);
                                             }
                                             if (File.Exists(savepath)) {
                                                 if (dlg == null) {
@@ -740,8 +740,8 @@ namespace Renbelix.Client.View {
                                                     }
                                                 }
                                             }
-                                        } catch (Exception febress) {
-                                            Engine.GetEngine().UnexpectedException(febress);
+                                        } catch (Exception ex) {
+                                            Engine.GetEngine().UnexpectedException(ex);
                                         }
                                     }
                                     if (okay) {

@@ -374,8 +374,8 @@ namespace Renbelix.Client.View
             BackupsNode bNode = rNode.BackupsNode;
 
             bool enable;
-            ENode[] tans;
-            ShareNode tan;
+            ENode[] targets;
+            ShareNode share;
 
             switch (command)
             {
@@ -410,8 +410,8 @@ namespace Renbelix.Client.View
                     // "accessDisableSelected" gives enable = false over SelectedNodes. Renaming
                     // these commands changes what they do.
                     enable = command.StartsWith("accessEnable");
-                    tans = command.EndsWith("All") ? RemoteAccessNode.Children : SelectedNodes;
-                    RemoteAccessNode.SetRemoteAccess(tans, enable);
+                    targets = command.EndsWith("All") ? RemoteAccessNode.Children : SelectedNodes;
+                    RemoteAccessNode.SetRemoteAccess(targets, enable);
                 return;
                 }
 
@@ -423,17 +423,17 @@ namespace Renbelix.Client.View
                         return;
                     }
 
-                    tan = SelectedNodes[0] as ShareNode;
+                    share = SelectedNodes[0] as ShareNode;
 
                     // it exists?
-                    if (null == tan)
+                    if (null == share)
                     {
                         return;
                     }
 
                     // The serial is passed both as an account argument and as the first page
                     // argument, followed by the share ID.
-                    Resources.LaunchRenbelixCom(RenbelixNode.RegisteredEmail, RenbelixNode.Info.Serial, "remote-backup", new string[] {RenbelixNode.Info.Serial, tan.ShareID});
+                    Resources.LaunchRenbelixCom(RenbelixNode.RegisteredEmail, RenbelixNode.Info.Serial, "remote-backup", new string[] {RenbelixNode.Info.Serial, share.ShareID});
                     return;
                 }
             }

@@ -164,7 +164,7 @@ namespace Renbelix.Core.Contacts
 				serializer.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
 
 				// support for legacy name changes
-				serializer.Binder = new PitaBinder();
+				serializer.Binder = new LegacyTypeBinder();
 					
 				FileStream file = File.Open(SavePath, FileMode.Open, FileAccess.Read, FileShare.None);
 				try {
@@ -194,10 +194,10 @@ namespace Renbelix.Core.Contacts
 	/// <summary>
 	/// Resolves serialized type names against the system library and this assembly, mapping legacy names to current ones.
 	/// </summary>
-	public class PitaBinder : SerializationBinder {
+	public class LegacyTypeBinder : SerializationBinder {
 		Assembly assembly ;
 
-		public PitaBinder() {
+		public LegacyTypeBinder() {
 			assembly = typeof(AddressBook).Assembly;
 		}
 

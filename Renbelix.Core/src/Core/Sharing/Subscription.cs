@@ -109,12 +109,12 @@ namespace Renbelix.Core.Sharing
 		public bool IsBackedUp (string path)
 		{
 			FPath p = FPath.For(path, true);
-			FileSystemItem crayon = new FileSystemItem (p);
+			FileSystemItem item = new FileSystemItem (p);
 			
 			
 			// Each folder from the given path up to the watch root must be legal; one illegal
 			// ancestor means the item is not backed up, whatever the watch reports.
-			if (Watch != null && crayon.IsDirectory())
+			if (Watch != null && item.IsDirectory())
 			{
 				// need to check to see if its in a bad path
 				while (!p.ToString().Equals (Watch.FPath.Parent.ToString()))

@@ -37,7 +37,7 @@ namespace Renbelix.Core.Sync
 		private Thread changeQueryThread;
 		private bool runQueryThread = true;
 
-		private Mutex conch;
+		private Mutex queryMutex;
 
 		internal ArrayList BadFolders = new ArrayList();
 		private DateTime lastPurge = DateTime.UtcNow;
@@ -56,7 +56,7 @@ namespace Renbelix.Core.Sync
 
 			LoadFolders();
 
-			conch = new Mutex(false, "SyncState.QueryThread");
+			queryMutex = new Mutex(false, "SyncState.QueryThread");
 
 			changeQueryThread = new Thread(new ThreadStart(QueryThread));
 			changeQueryThread.Start();
@@ -927,7 +927,7 @@ namespace Renbelix.Core.Sync
 						{
 							// The named mutex is shared by every SyncState in the process and
 							// other processes, so only one query thread reads changes at a time.
-							conch.WaitOne();
+							queryMutex.WaitOne();
 							items = folderState.GetChanges(count);
 							if (items.Length > 0)
 							{
@@ -953,7 +953,7 @@ namespace Renbelix.Core.Sync
 						}
 						finally
 						{
-							conch.ReleaseMutex();
+							queryMutex.ReleaseMutex();
 						}
 					}
 					else

@@ -29,14 +29,14 @@ namespace Renbelix.Util.Crypto
 		}
 		#endregion
 
-		#region CreateSignagure
+		#region CreateSignature
 		/// <summary>
-		/// Create a Signagure based on DATA using the RSA algorithm.
+		/// Create a Signature based on DATA using the RSA algorithm.
 		/// </summary>
 		/// <param name="data">The Resource</param>
 		/// <param name="privateKey">the private xml string stored in serialized KeyPair</param>
 		/// <returns>Hash of Data encrypted using key</returns>
-		public static byte[] CreateSignagure(byte[] data, byte[] privateKey)
+		public static byte[] CreateSignature(byte[] data, byte[] privateKey)
 		{
 			lock (rsa) {
 				try 

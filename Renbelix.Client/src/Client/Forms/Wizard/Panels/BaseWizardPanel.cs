@@ -126,16 +126,16 @@ namespace Renbelix.Client.Forms.Wizard.Panels
         /// panelCaption string resource because its name depends on the subclass's name.
         /// </summary>
         /// <returns></returns>
-        public virtual string xxGetPanelCaptionString()
+        public virtual string GetPanelCaptionString()
         {
             System.Reflection.MemberInfo m = this.GetType();
             // The lookup uses the concrete subclass's own resources, which is why the base class
             // cannot hold the caption itself.
             ResourceManager RM = new ResourceManager(this.GetType());
-            string MIname = RM.GetString("_panelCaptionTextLbl.Text");
-            if (MIname != null)
+            string caption = RM.GetString("_panelCaptionTextLbl.Text");
+            if (caption != null)
             {
-                return MIname;
+                return caption;
             }
 
             // A panel without the "_panelCaptionTextLbl.Text" entry throws instead of getting a
