@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
 using System.Threading;
-using SysInfo = System.Diagnostics.Process;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
@@ -116,7 +115,7 @@ namespace Renbelix.Core
 
 				LogEvent(LogType.Success, Name, "Started");
 				
-				Config.Set(Name + ".Version", SysInfo.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion);
+				Config.Set(Name + ".Version", Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion);
 			}
 			catch ( Exception ex )
 			{

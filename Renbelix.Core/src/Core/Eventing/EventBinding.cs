@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using Log = Renbelix.Core.Tracer;
 
 namespace Renbelix.Core.Eventing
 {

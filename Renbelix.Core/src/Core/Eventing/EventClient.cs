@@ -5,9 +5,6 @@ using Renbelix.Core;
 
 namespace Renbelix.Core.Eventing
 {
-    // Declared here, as outside the namespace the class Renbelix.Core.Log would hide it
-    using Log = Renbelix.Core.Tracer;
-
     /// <summary>
     /// Client side of remote events: polls its proxy on a background thread and invokes the handler
     /// registered under each event's binding ID.
@@ -111,7 +108,7 @@ namespace Renbelix.Core.Eventing
 
 		#region Listen
 		private void EventThread() {
-			Log.TraceIf(Log.ENTITY, "EventClient polling thread starting");
+			Tracer.TraceIf(Tracer.ENTITY, "EventClient polling thread starting");
 			try {
 				while (this.runEventThread)
 				{
@@ -172,7 +169,7 @@ namespace Renbelix.Core.Eventing
 				Engine.GetEngine().UnexpectedException(x);
 			} finally
 			{
-				Log.TraceIf(Log.ENTITY, "EventClient thread finished");
+				Tracer.TraceIf(Tracer.ENTITY, "EventClient thread finished");
 			}
 		}
         

@@ -7,9 +7,6 @@ using Renbelix.Core.Eventing;
 
 namespace Renbelix.Core.Eventing
 {
-    // Declared here, as outside the namespace the class Renbelix.Core.Log would hide it
-    using Log = Renbelix.Core.Tracer;
-
     /// <summary>
     /// Per-client server-side queue: bindings post events here and the client drains them with
     /// GetEvents.
@@ -110,7 +107,7 @@ namespace Renbelix.Core.Eventing
 					// Logs at each multiple of 500, which shows events piling up for a client that
 					// has stopped polling.
 					if (eventList.Count % 500 == 0)	// Check for and log, a growing event list.
-						Log.Format("***** EventProxy#eventList at {0} items!", eventList.Count);
+						Tracer.Format("***** EventProxy#eventList at {0} items!", eventList.Count);
 					unboundEvent		= true;
 				}
 			}

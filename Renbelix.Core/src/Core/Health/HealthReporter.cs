@@ -5,7 +5,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Management;
 using System.Net;
-using SysEnv = System.Environment;
 
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Server;
@@ -124,7 +123,7 @@ namespace Renbelix.Core.Health
       int ntfsDrives = 0;
       try {
         fileSystems = "";
-        foreach(string d in SysEnv.GetLogicalDrives()) {
+        foreach(string d in Environment.GetLogicalDrives()) {
           // Drives starting with "A" are skipped before any WMI query is made for them.
           if(d.StartsWith("A")) continue;
           // "C:\" becomes the WMI key win32_logicaldisk.deviceid="C:".
@@ -187,14 +186,14 @@ namespace Renbelix.Core.Health
           // NTFS count, {2} the note shown when it is 0, and {1} the drive list.
           report.Description = string.Format("Perf=[{4}] CPUInfo=[{3}] FSInfo=[nNTFSVols={0}{2} FSList=[{1}]]", ntfsDrives, fileSystems, ntfsDrives==0?" (Shadow Copy features unavailable on XP!)":"", CPUInfoString(Config.Get("HealthReporter.DetailedCPUInfo",true)), perfInfo);
           // Milliseconds since system start, taken from Environment.TickCount.
-          report.Uptime = SysEnv.TickCount;
+          report.Uptime = Environment.TickCount;
           if (mo == null) 
           { 
-            report.OSVersion = String.Format("{0} [Version {1}]", SysEnv.OSVersion.Platform, SysEnv.OSVersion.Version); 
+            report.OSVersion = String.Format("{0} [Version {1}]", Environment.OSVersion.Platform, Environment.OSVersion.Version); 
           } 
           else 
           {
-            report.OSVersion = string.Format("{0} {1} [Version {2}]",(mo["Caption"] as string),(mo["CSDVersion"] as string),SysEnv.OSVersion.Version);
+            report.OSVersion = string.Format("{0} {1} [Version {2}]",(mo["Caption"] as string),(mo["CSDVersion"] as string),Environment.OSVersion.Version);
           } 
         }
       }
@@ -208,7 +207,7 @@ namespace Renbelix.Core.Health
       report.SoftwareVersion = Process.GetCurrentProcess().MainModule.FileVersionInfo.FileVersion;
       report.DateInstalled = File.GetCreationTime(Process.GetCurrentProcess().MainModule.FileName);
       report.Name = slurpee.Client.Name;
-      report.RuntimeVersion = SysEnv.Version.ToString();
+      report.RuntimeVersion = Environment.Version.ToString();
       report.DomainName = "";  // NT Domain name in which this computer participates.
       report.SecurityRev = "0.0"; // Version of the on-disc security database.
       report.CommProtocolRev = "0.0";
@@ -242,7 +241,7 @@ namespace Renbelix.Core.Health
           {
             mo.Get(); 
             // When reading UserName throws, the process account name is used instead.
-            try { report.CurrentUser = (string)mo["UserName"]; } catch { report.CurrentUser = SysEnv.UserName; }
+            try { report.CurrentUser = (string)mo["UserName"]; } catch { report.CurrentUser = Environment.UserName; }
             // Total physical memory is stored in KB; 8589934592 bytes becomes 8388608.
             report.Memory = (mo != null) ? Convert.ToInt32(((UInt64)mo["TotalPhysicalMemory"])/1024) : 0;
             try {
