@@ -77,7 +77,7 @@ namespace Renbelix.Core
         /// </summary>
         public static bool IsAppRunning(string appName)
         {
-            bool anyExist = false;
+            bool createdNew = false;
 
             try
             {
@@ -90,9 +90,9 @@ namespace Renbelix.Core
                     // The out value is true only when this call created the mutex. Initial
                     // ownership is granted only in that case, so only then is there anything to
                     // release.
-                    mutex = new Mutex(true, GetMutexName(appName), out anyExist);
+                    mutex = new Mutex(true, GetMutexName(appName), out createdNew);
 
-                    if (anyExist)
+                    if (createdNew)
                     {
                         mutex.ReleaseMutex();
                     }
@@ -101,10 +101,10 @@ namespace Renbelix.Core
 
                     // Under Mono the mutex shows only the holders in this process; a holder in
                     // another process shows in the lock file.
-                    if (anyExist && Environment.OSVersion.Platform == PlatformID.Unix)
+                    if (createdNew && Environment.OSVersion.Platform == PlatformID.Unix)
                     {
                         FileStream file = OpenLockFile(GetMutexName(appName));
-                        anyExist = file != null;
+                        createdNew = file != null;
                         if (file != null) file.Close();
                     }
                 }
@@ -116,7 +116,7 @@ namespace Renbelix.Core
 
             // True when the mutex already existed, meaning some other holder of the app lock is
             // alive.
-            return !anyExist;
+            return !createdNew;
         }
 
         /// <summary>

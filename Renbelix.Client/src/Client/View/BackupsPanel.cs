@@ -135,14 +135,14 @@ namespace Renbelix.Client.View
 
             bool allDeleted = true;
             bool allSubscribed = true;
-            bool allFolders = true;
+            bool noneDeleted = true;
             // Every selected node is cast to ShareNode. With an empty selection all three flags
             // stay true.
             foreach (ShareNode node in sl)
             {
                 if (node.Folder != null && node.Folder.IsDeleted)
                 {
-                    allFolders = false;
+                    noneDeleted = false;
                 }
                 else
                 {
@@ -189,14 +189,14 @@ namespace Renbelix.Client.View
                     break;
 
                 case "folderViewFiles":
-                    if (singleShareSelected && allFolders)
+                    if (singleShareSelected && noneDeleted)
                     {
                         return TaskState.Normal;
                     }
                     return TaskState.Disabled;
 
                 case "folderCopyFolder":
-                    if (singleShareSelected && allFolders)
+                    if (singleShareSelected && noneDeleted)
                     {
                         return TaskState.Normal;
                     }
@@ -230,7 +230,7 @@ namespace Renbelix.Client.View
                     return TaskState.Disabled;
 
                 case "folderOpenFolder":
-                    if (singleShareSelected && allSubscribed && allFolders)
+                    if (singleShareSelected && allSubscribed && noneDeleted)
                     {
                         return TaskState.Normal;
                     }
@@ -245,7 +245,7 @@ namespace Renbelix.Client.View
                     break;
 
                 case "folderPurgeDeletedFolder":
-                    if (singleShareSelected && allFolders) return TaskState.Normal;
+                    if (singleShareSelected && noneDeleted) return TaskState.Normal;
                     break;
 
                 case "folderPurgeVersionsFolder":

@@ -108,7 +108,7 @@ namespace Renbelix.Client.View
 			int sourceCount = selectedCount;
 			// True only when exactly one node is selected, so copy and restore stay disabled for
 			// empty or multiple selections.
-			bool anySelected = selectedCount==1;
+			bool singleSelected = selectedCount==1;
 			bool canShare = FileNode.ShareNode.IsAttached;
 			switch(element)
 			{
@@ -126,7 +126,7 @@ namespace Renbelix.Client.View
 				case "versionGroup":
 					return TaskState.Normal;
 				case "versionCopy":
-					if(anySelected &&
+					if(singleSelected &&
 					   !(((VersionNode) nodes[0]).IsDeleted) )
 					{
 						// Copy needs Access permission, while restore needs Insert.
@@ -138,7 +138,7 @@ namespace Renbelix.Client.View
 					else
 						return TaskState.Disabled;
 				case "versionRestore":
-					if(anySelected &&
+					if(singleSelected &&
 					   ((VersionNode) nodes[0]).IsRestorable)
 					{
 						if(ExploreNode.SomeAllowed(nodes,SharePermission.Insert))

@@ -175,29 +175,29 @@ namespace Renbelix.Client.View {
             bool filefocus = single && nodes[0] is FileNode;
 
             // These flags start true and are cleared by any node that fails them. After the loop,
-            // "deleted" means every selected node is deleted, "undeletable" means none is, and
+            // "deleted" means every selected node is deleted, "noneDeleted" means none is, and
             // "problem" means every node needs attention.
             bool deleted = true;
             bool attached = FolderNode.ShareNode.IsAttached;
             bool problem = true;
-            bool undeletable = true;
+            bool noneDeleted = true;
             // It starts true only when the focus is not a folder, and any selected folder clears
             // it. For a multiple selection it ends true only when no folder is among the nodes.
-            bool someFolder = !folderfocus;
+            bool noFolder = !folderfocus;
             
             if (none) {
                 // With no selection, the flags describe the panel's own folder. A problem state
                 // never applies to it.
                 deleted = FolderNode.IsDeleted;
-                undeletable = !deleted;
+                noneDeleted = !deleted;
                 problem = false;
             } else {
                 foreach (ENode node in nodes) {
                     if (node is FolderNode) {
-                        someFolder = false;
+                        noFolder = false;
                     }
                     if ((bool)node["IsDeleted"]) {
-                        undeletable = false;
+                        noneDeleted = false;
                     } else {
                         deleted = false;
                     }
@@ -248,7 +248,7 @@ namespace Renbelix.Client.View {
                 // Folder focus alone also covers an empty selection, so "single" is required to
                 // drill into a selected subfolder.
                 case 7: {
-                    if (folderfocus && single && undeletable) {
+                    if (folderfocus && single && noneDeleted) {
                         return TaskState.Normal;
                     }
                     return TaskState.Disabled;
@@ -258,7 +258,7 @@ namespace Renbelix.Client.View {
                 // node.
                 case 8: {
                     if (folderfocus) {
-                        if (undeletable && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
+                        if (noneDeleted && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
                             return TaskState.Normal;
                         } else {
                             return TaskState.Disabled;
@@ -268,7 +268,7 @@ namespace Renbelix.Client.View {
                 }
                 case 9: {
                     if (filefocus) {
-                        if (undeletable && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
+                        if (noneDeleted && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
                             return TaskState.Normal;
                         } else {
                             return TaskState.Disabled;
@@ -278,7 +278,7 @@ namespace Renbelix.Client.View {
                 }
                 case 10: {
                     if (multiple) {
-                        if (undeletable && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
+                        if (noneDeleted && ExploreNode.SomeAllowed(nodes, SharePermission.COPY)) {
                             return TaskState.Normal;
                         } else {
                             return TaskState.Disabled;
@@ -288,13 +288,13 @@ namespace Renbelix.Client.View {
                 }
 
                 case 11: {
-                    if (filefocus && attached && undeletable) {
+                    if (filefocus && attached && noneDeleted) {
                         return TaskState.Normal;
                     }
                     break;
                 }
                 case 12: {
-                    if (folderfocus && attached && undeletable) {
+                    if (folderfocus && attached && noneDeleted) {
                         return TaskState.Normal;
                     }
                     break;
@@ -380,7 +380,7 @@ namespace Renbelix.Client.View {
                     break;
                 }
                 case 22: {
-                    if (folderfocus && undeletable) {
+                    if (folderfocus && noneDeleted) {
                         if (ExploreNode.SomeAllowed(nodes, SharePermission.PURGEDELETED)) {
                             return TaskState.Normal;
                         }
@@ -400,7 +400,7 @@ namespace Renbelix.Client.View {
                 // A multiple selection qualifies if it holds a folder or any deleted item. A
                 // selection made only of live files does not.
                 case 24: {
-                    if (multiple && (!someFolder || !undeletable)) {
+                    if (multiple && (!noFolder || !noneDeleted)) {
                         if (ExploreNode.SomeAllowed(nodes, SharePermission.PURGEDELETED)) {
                             return TaskState.Normal;
                         }

@@ -57,9 +57,9 @@ namespace Renbelix.Client.View
         {
             ENode[] selectedNodes = this.SelectedNodes;
             int numSelected = selectedNodes.Length;
-            // Despite its name this is true only for two or more, so the single and multi retry
-            // tasks never apply to the same selection.
-            bool oneOrMoreSelected = numSelected > 1;
+            // True only for two or more, so the single and multi retry tasks never apply to the
+            // same selection.
+            bool multipleSelected = numSelected > 1;
             bool oneSelected = numSelected == 1;
 
             // Interning lets the string switch match on the same instance; a null element goes to
@@ -70,7 +70,7 @@ namespace Renbelix.Client.View
                 // With anything but exactly one node selected, the base class decides the task
                 // state.
                 case "problemRetry" : if (!oneSelected) return base.QueryContext(element); return GridPanel.TaskState.Normal;
-                case "problemRetrySelected" : if (!oneOrMoreSelected) return base.QueryContext(element); return GridPanel.TaskState.Normal;
+                case "problemRetrySelected" : if (!multipleSelected) return base.QueryContext(element); return GridPanel.TaskState.Normal;
                 // Retry All is disabled when the node has no children, so an empty list offers
                 // nothing to retry.
                 case "problemRetryAll" : if (ProblemFilesNode.NumChildren > 0) return GridPanel.TaskState.Normal; return GridPanel.TaskState.Disabled;

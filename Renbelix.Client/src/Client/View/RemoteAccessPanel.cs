@@ -175,19 +175,19 @@ namespace Renbelix.Client.View
             bool allEnabled = true;
             bool allDisabled = true;
             // are all folders missing or deleted?
-            bool allNotDeleted = true;
+            bool allDeletedOrMissing = true;
 
             // Every selected node is cast to ShareNode, so the selection must hold only shares;
             // any other node type throws InvalidCastException here. With an empty selection the
-            // loop does not run and allEnabled, allDisabled and allNotDeleted all stay true.
+            // loop does not run and allEnabled, allDisabled and allDeletedOrMissing all stay true.
             foreach (ShareNode node in selected)
             {
-                // allNotDeleted is cleared as soon as one selected share has a folder that exists
+                // allDeletedOrMissing is cleared as soon as one selected share has a folder that exists
                 // and is not deleted. It stays true only when every selected folder is null or
-                // deleted. Menu entries below that need a live folder test "! allNotDeleted".
+                // deleted. Menu entries below that need a live folder test "! allDeletedOrMissing".
                 if (null != node.Folder && ! node.Folder.IsDeleted)
                 {
-                    allNotDeleted = false;
+                    allDeletedOrMissing = false;
                 }
 
                 if (node.HasRemoteAccess)
@@ -200,7 +200,7 @@ namespace Renbelix.Client.View
                 }
 
                 // quick exit?
-                if (!allEnabled && !allNotDeleted)
+                if (!allEnabled && !allDeletedOrMissing)
                 {
                     break;
                 }
@@ -300,7 +300,7 @@ namespace Renbelix.Client.View
                 {
                     // Enabling one folder needs at least one selected share that is not yet
                     // enabled and at least one live folder. Otherwise the entry falls to the base.
-                    if ((! allEnabled) && (! allNotDeleted))
+                    if ((! allEnabled) && (! allDeletedOrMissing))
                     {
                         if (! accessEnabled)
                         {
@@ -315,7 +315,7 @@ namespace Renbelix.Client.View
                 {
                     // Bulk enable applies only to a multi-selection, with the same two conditions
                     // as the single-folder entry.
-                    if (selectedMore && (! allEnabled) && (! allNotDeleted))
+                    if (selectedMore && (! allEnabled) && (! allDeletedOrMissing))
                     {
                         return GridPanel.TaskState.Normal;
                     }
@@ -355,7 +355,7 @@ namespace Renbelix.Client.View
                 {
                     // Bulk disable needs more than one selected share, a live folder, and at least
                     // one share with access.
-                    if (selectedMore && (! allNotDeleted) && (! allDisabled))
+                    if (selectedMore && (! allDeletedOrMissing) && (! allDisabled))
                     {
                         return GridPanel.TaskState.Normal;
                     }

@@ -126,7 +126,7 @@ namespace Renbelix.Client.View
 			bool multiSelection = nSelected > 1;
 			bool singleSelection = nSelected == 1;
 			bool singleExplored = singleSelection && nodes[0] is ShareNode && ((ShareNode)nodes[0]).Folder != null;
-			bool allNotFromMe = true;
+			bool allDeleted = true;
 			bool allSubscribed = true;
 			bool allNotDeleted = true;
 			// The cast in the foreach throws InvalidCastException if any selected node is not a
@@ -134,18 +134,18 @@ namespace Renbelix.Client.View
 			foreach (ShareNode node in nodes)
 			{
 				// A node counts as deleted only when it has a folder marked IsDeleted;
-				// allNotFromMe is cleared by every other node, including nodes with no folder at
-				// all. Despite the name it therefore means that all selected shares are deleted.
+				// allDeleted is cleared by every other node, including nodes with no folder at
+				// all.
 				if (node.Folder != null && node.Folder.IsDeleted)
 					allNotDeleted = false;
 				else
-					allNotFromMe = false;
+					allDeleted = false;
 				if (node.Subscription == null)
 					allSubscribed = false;
 				// Once a node is found that is both unsubscribed and not deleted, neither flag can
 				// become true again, so the scan stops. allNotDeleted may be left true by that
 				// early exit even if a later node is deleted.
-				if (!allSubscribed && !allNotFromMe)
+				if (!allSubscribed && !allDeleted)
 					break;	// mixed	
 			}
 			// Walk from most general to most specific:
@@ -254,7 +254,7 @@ namespace Renbelix.Client.View
 					// Disabled is returned only when all other conditions hold and Write is
 					// missing. Every other case falls through to the base class.
 					if (singleExplored)
-						if (allNotFromMe)
+						if (allDeleted)
 							if (allSubscribed)
 								if (ExploreNode.AllAllowed(nodes, SharePermission.Write))
 									return TaskState.Normal;
@@ -263,7 +263,7 @@ namespace Renbelix.Client.View
 					break;
 				case "folderUndeleteSelected":
 					if (multiSelection)
-						if (allNotFromMe)
+						if (allDeleted)
 							if (allSubscribed)
 								if (ExploreNode.AllAllowed(nodes, SharePermission.Write))
 									return TaskState.Normal;
