@@ -280,7 +280,7 @@ namespace Renbelix.Core
                         (severity == ExceptionSeverity.Benign ? Tracer.EXCEPT_BENIGN :
                          severity == ExceptionSeverity.Suspicious ? Tracer.EXCEPT_SUSPICIOUS : true);
 
-                    Tracer.TraceIf(trace, (object)message);
+                    Tracer.TraceIf(trace, message);
                 }
             }
             catch (Exception )

@@ -210,7 +210,7 @@ namespace Renbelix.Util {
 				try {
 					// The child path is built from the parent's stored path plus the child's name,
 					// so the parent path keeps the case it was given.
-					FPath fpath = FPath.For(System.IO.Path.Combine(dirSpec, (string)info.Name));
+					FPath fpath = FPath.For(System.IO.Path.Combine(dirSpec, info.Name));
 					temp.Add(new FileSystemItem(fpath));
 				} catch (Exception e) {
 					// this can happen if the directory is off limits

@@ -352,8 +352,8 @@ namespace Renbelix.Client.Doc
 					"Entering ExploreNode.sharing_MonEvent");
 			
 				// Args is an object array holding the monitor and then the event kind.
-				Monitor mon = ((object[])(args.Args))[0] as Monitor;
-				MonEvents action = (MonEvents)((object[])(args.Args))[1];
+				Monitor mon = args.Args[0] as Monitor;
+				MonEvents action = (MonEvents)args.Args[1];
 
 				if (Tracer.DIAGNOSTIC)
 				{
@@ -443,7 +443,7 @@ namespace Renbelix.Client.Doc
 				Tracer.TraceIf(Renbelix.Core.Tracer.THREADING && Renbelix.Core.Tracer.DETAILED,
 					"Entering ExploreNode.sharing_ShareEvent");
 			
-				ShareInfo info = ((object[])(args.Args))[0] as ShareInfo;
+				ShareInfo info = args.Args[0] as ShareInfo;
 				Tracer.TraceIf(Renbelix.Core.Tracer.SHARING, "ExploreNode.sharing_ShareEvent: ", info);
 
 				try
@@ -495,7 +495,7 @@ namespace Renbelix.Client.Doc
 				Tracer.TraceIf(Renbelix.Core.Tracer.THREADING && Renbelix.Core.Tracer.DETAILED,
 					"Entering ExploreNode.sharing_SubscriptionEvent");
 			
-				SubscriptionInfo info = ((object[])(args.Args))[0] as SubscriptionInfo;
+				SubscriptionInfo info = args.Args[0] as SubscriptionInfo;
 				Tracer.TraceIf(Renbelix.Core.Tracer.SHARING, "ExploreNode.sharing_SubscriptionEvent: ", info);
 				// find the share node that this information is for
 				ShareNode	shareNode = null;

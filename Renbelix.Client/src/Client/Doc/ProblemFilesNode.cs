@@ -69,7 +69,7 @@ namespace Renbelix.Client.Doc
 
         public void alerts_NewAlertInfo(RemoteEventArgs args)
         {
-            AlertInfo info=((object[])(args.Args))[0] as AlertInfo;
+            AlertInfo info=args.Args[0] as AlertInfo;
             // Only alerts with this exact ID trigger a rebuild; others are ignored.
             if (info.ID=="FileSharing.ProblemFiles") Update();
         }

@@ -259,14 +259,14 @@ namespace Renbelix.Client.Doc {
 		// ---------------------------------------------------------------
 		public void new_ApplianceInfo(RemoteEventArgs args) {
 			// The handler ignores an event whose first argument is not an ApplianceInfo.
-			ApplianceInfo info = ((object[]) args.Args)[0] as ApplianceInfo;
+			ApplianceInfo info = args.Args[0] as ApplianceInfo;
 			if(info == null) return;
 			NewApplianceInfo(info);
 		}
 
 
 		public void mover_FileProgress(RemoteEventArgs args) {
-			FileMover.FileProgressEventArgs e = ((object[]) args.Args)[0] as FileMover.FileProgressEventArgs;
+			FileMover.FileProgressEventArgs e = args.Args[0] as FileMover.FileProgressEventArgs;
 			try {
 				TransferStatus = e.Type == (int) FileOpType.Upload ? TransferStatus.Uploading : TransferStatus.Downloading;
 				TransfersPending = e.RemainQueued;
@@ -278,7 +278,7 @@ namespace Renbelix.Client.Doc {
 		}
 
 		public void mover_StatusChange(RemoteEventArgs args) {
-			bool pending = (bool) ((object[]) args.Args)[0];
+			bool pending = (bool) args.Args[0];
 			try {
 				TransferStatus = TransferStatus.Idle;
 				TransfersPending = mover.OpsQueued;
@@ -291,7 +291,7 @@ namespace Renbelix.Client.Doc {
 		}
 
 		public void sharing_NewClient(RemoteEventArgs args) {
-			ClientInfo client = ((object[]) args.Args)[0] as ClientInfo;
+			ClientInfo client = args.Args[0] as ClientInfo;
 			try {
 				// The list is copied and replaced rather than changed in place, so the setter sees
 				// a new array and can raise the change. Contains goes by UserInfo and ClientInfo
@@ -306,7 +306,7 @@ namespace Renbelix.Client.Doc {
 			}
 		}
 		public void sharing_NewUser(RemoteEventArgs args) {
-			UserInfo user = ((object[]) args.Args)[0] as UserInfo;
+			UserInfo user = args.Args[0] as UserInfo;
 			try {
 				ArrayList users = new ArrayList(this.LocalUsers);
 				if(!users.Contains(user)) {
@@ -318,7 +318,7 @@ namespace Renbelix.Client.Doc {
 			}
 		}
 		public void sharing_NewMapping(RemoteEventArgs args) {
-			UserInfo user = ((object[]) args.Args)[0] as UserInfo;
+			UserInfo user = args.Args[0] as UserInfo;
 			try {
 				Tracer.TraceIf(Tracer.SHARING, "Got NewMapping callback in client, User=", user);
 				ArrayList users = new ArrayList(this.RemoteUsers);
@@ -351,7 +351,7 @@ namespace Renbelix.Client.Doc {
 		}
 
 		public void alerts_NewAlertInfoEx(RemoteEventArgs args) {
-			AlertInfo[] infos = ((object[]) args.Args)[0] as AlertInfo[];
+			AlertInfo[] infos = args.Args[0] as AlertInfo[];
 			// A null array throws here, and nothing in this handler catches it.
 			foreach(AlertInfo info in infos) {
 				NewAlertInfo(info);
@@ -361,11 +361,11 @@ namespace Renbelix.Client.Doc {
 			this.ResetChildren();
 		}
 		public void alerts_NewAlertInfo(RemoteEventArgs args) {
-			AlertInfo info = ((object[]) args.Args)[0] as AlertInfo;
+			AlertInfo info = args.Args[0] as AlertInfo;
 			NewAlertInfo(info);
 		}
 		public void alerts_ClearAlert(RemoteEventArgs args) {
-			AlertInfo info = ((object[]) args.Args)[0] as AlertInfo;
+			AlertInfo info = args.Args[0] as AlertInfo;
 			try {
 				// Builds a throwaway node only to carry the alert ID to the service; it is never
 				// added as a child.

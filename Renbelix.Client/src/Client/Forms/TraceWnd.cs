@@ -415,7 +415,7 @@ namespace Renbelix.Client.Forms
 		{
 			// The first element of the remote event args is the message text; anything that is not
 			// a string becomes null.
-			string message = ((object[])args.Args)[0] as string;
+			string message = args.Args[0] as string;
 			this.trace(message);
 		}
 

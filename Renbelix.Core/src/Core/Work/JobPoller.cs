@@ -198,7 +198,7 @@ namespace Renbelix.Core.Work
 			{
 				bool	isStablized = false;
 				if ( session.Slurpee.LastConnected != DateTime.MaxValue ) {
-					double duration = Math.Abs( ((TimeSpan)( DateTime.Now - session.Slurpee.LastConnected )) . TotalSeconds );
+					double duration = Math.Abs( ( DateTime.Now - session.Slurpee.LastConnected ) . TotalSeconds );
 					if ( 2 < duration ) {
 						isStablized = true;
 					} // end if

@@ -155,7 +155,7 @@ namespace Renbelix.Client.Forms.Wizard.Wizards
 		public virtual void Initialize()
 		{
 			client = (ClientEntity)Engine.GetEngine().GetLocalEntity("ClientEntity");
-			configNode = ((ClientEntity)client).MainForm.RootNode.ConfigNode;
+			configNode = client.MainForm.RootNode.ConfigNode;
 
 			this.Icon = global::Renbelix.Res.Resources.GetIcon("Genie.ico");
 			
