@@ -137,8 +137,7 @@ namespace Renbelix.Protocol
 			catch(Exception ex)
 			{
 				// No exception leaves this constructor.
-				string str = ex.ToString();
-				Console.WriteLine(str);
+				Console.WriteLine(ex.ToString());
 			}
 		}
 

@@ -105,7 +105,6 @@ namespace Renbelix.Client.View
 		{
 			ENode[] nodes = SelectedNodes;
 			int selectedCount = nodes.Length;
-			int sourceCount = selectedCount;
 			// True only when exactly one node is selected, so copy and restore stay disabled for
 			// empty or multiple selections.
 			bool singleSelected = selectedCount==1;

@@ -49,7 +49,6 @@ namespace Renbelix.Client.View
 
         public override void Detach()
         {
-            ENode oldNode = this.Node;
             base.Detach();
         }
 

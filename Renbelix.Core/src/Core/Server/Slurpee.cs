@@ -715,8 +715,7 @@ namespace Renbelix.Core.Server
             }
 
             // Only an XmlRpcException is kept in lastError; every error is thrown on to the caller.
-            XmlRpcException xx = ex as XmlRpcException;
-            lastError = xx;
+            lastError = ex as XmlRpcException;
             throw ex;
         }
 

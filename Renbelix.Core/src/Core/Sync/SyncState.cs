@@ -1025,8 +1025,7 @@ namespace Renbelix.Core.Sync
 			FPathBox fpb = (FPathBox)obj;
 			// Stored form is a two-char marker ("*D" for folder, "*F" for file) followed by the
 			// full path, so OnActivate can restore IsFolder, e.g. "*D" + FullPath for a folder.
-			string retVal = string.Format("{0}{1}", fpb.fPath.IsFolder ? "*D" : "*F", fpb.fPath.FullPath);
-			return retVal;
+			return string.Format("{0}{1}", fpb.fPath.IsFolder ? "*D" : "*F", fpb.fPath.FullPath);
 		}
 
 		public void OnActivate(ObjectContainer objectcontainer, object obj, object storedobj)

@@ -128,7 +128,6 @@ namespace Renbelix.Client.Forms.Wizard.Panels
         /// <returns></returns>
         public virtual string GetPanelCaptionString()
         {
-            System.Reflection.MemberInfo m = this.GetType();
             // The lookup uses the concrete subclass's own resources, which is why the base class
             // cannot hold the caption itself.
             ResourceManager RM = new ResourceManager(this.GetType());
@@ -419,8 +418,7 @@ namespace Renbelix.Client.Forms.Wizard.Panels
                 string[] tokens = panelfullname.Split('.');
                 // For "Renbelix.Client.Forms.Wizard.Panels.EasySharingPanel" the last token is
                 // "EasySharingPanel". A name without dots comes back whole.
-                string panelname = tokens[tokens.Length - 1];
-                return panelname;
+                return tokens[tokens.Length - 1];
             }
         }
 
