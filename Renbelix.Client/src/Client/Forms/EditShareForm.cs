@@ -22,7 +22,7 @@ namespace Renbelix.Client.Forms
 		const SharePermission PermDefault     = (PermDownload | PermRemote | PermSubscribe);
 
 		const SharePermission PermWriteToFolder = (PermEditFile | PermAddFiles);
-		const SharePermission PermDownloadImages = (SharePermission)32;
+		const SharePermission PermDownloadImages = SharePermission.DownloadFullImage;
 
 		string[] remoteToAdd = null;
 		ShareInfo shareInfo;

@@ -556,7 +556,7 @@ namespace Renbelix.Client.View
           try {
             int status = RenbelixNode.SetRestorePassword(passwordDlg.OldPassword, passwordDlg.Password);
             quitLoop = true;
-            if(status == 8) {
+            if(status == Renbelix.Core.XmlRpc.XmlRpcException.FailBadPassword) {
               DialogResult action = MessageBox.Show(Resources.GetString("SetRestorePassword.PasswordMismatchError"), 
                                                 Resources.GetString("Global.ProductName"), MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
               quitLoop = action == DialogResult.Cancel;

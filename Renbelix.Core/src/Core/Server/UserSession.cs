@@ -89,12 +89,12 @@ namespace Renbelix.Core.Server
       catch (ApplicationException ae)
       {
         XmlRpcException xe = ae.InnerException as XmlRpcException;
-        if (xe != null && xe.faultCode == 8)
+        if (xe != null && xe.faultCode == XmlRpcException.FailBadPassword)
           return xe.faultCode;
         throw;
       }
 
-      return 0;
+      return XmlRpcException.ZeroFaultCode;
     }
     public bool ApplyRestorePassword(string userID, string restorePassword)
     {
