@@ -50,9 +50,6 @@ namespace Renbelix.Core.Activity
 			: base(engine)
 		{
 			this.logQueue	= new Queue();
-			this.watchdogThread = new Thread(new ThreadStart(Watchdog));
-			this.watchdogThread.Name	= "ActivityMonitor Watchdog";
-			this.watchdogThread.IsBackground = true;
 			this.wakeEvent	= new System.Threading.ManualResetEvent(false);
 			this.logger		= new Logger();
 
@@ -61,12 +58,11 @@ namespace Renbelix.Core.Activity
 
 		public override void Start() {
 			this.logger.Start();
-			if (!this.watchdogThread.IsAlive) {
-				if ((this.watchdogThread.ThreadState & ThreadState.Unstarted) == 0) {
-					this.watchdogThread = new Thread(new ThreadStart(Watchdog));
-					this.watchdogThread.Name	= "ActivityMonitor Watchdog";
-					this.watchdogThread.IsBackground = true;
-				}
+			// A finished thread cannot be started again, so each Start after Stop makes a new one.
+			if (this.watchdogThread == null || !this.watchdogThread.IsAlive) {
+				this.watchdogThread = new Thread(new ThreadStart(Watchdog));
+				this.watchdogThread.Name	= "ActivityMonitor Watchdog";
+				this.watchdogThread.IsBackground = true;
 				this.watchdogThread.Start();
 			}
 			base.Start();

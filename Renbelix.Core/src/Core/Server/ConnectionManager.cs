@@ -38,9 +38,6 @@ namespace Renbelix.Core.Server
         {
             engine.Suspending+=new EventHandler(engine_Suspending);
             engine.Resuming+=new EventHandler(engine_Resuming);
-            watchdogThread=new Thread(new ThreadStart(Watchdog));
-            watchdogThread.Name="ConnectionManager Watchdog";
-            watchdogThread.IsBackground=true;
             wakeEvent=new ManualResetEvent(false);
             Export();
         }
@@ -203,14 +200,11 @@ namespace Renbelix.Core.Server
                     SelectedXml=String.Empty;
                 }
             }
-            // A thread that has finished cannot be started again, so a Start after Stop makes a new
-            // watchdog.
-            if(!watchdogThread.IsAlive) {
-                if((watchdogThread.ThreadState & ThreadState.Unstarted)==0) {
-                    watchdogThread=new Thread(new ThreadStart(Watchdog));
-                    watchdogThread.Name="ConnectionManager Watchdog";
-                    watchdogThread.IsBackground=true;
-                }
+            // A thread that has finished cannot be started again, so each Start makes a new watchdog.
+            if(watchdogThread==null || !watchdogThread.IsAlive) {
+                watchdogThread=new Thread(new ThreadStart(Watchdog));
+                watchdogThread.Name="ConnectionManager Watchdog";
+                watchdogThread.IsBackground=true;
                 watchdogThread.Start();
             }
             base.Start();
