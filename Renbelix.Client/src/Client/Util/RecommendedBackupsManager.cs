@@ -215,6 +215,17 @@ namespace Renbelix.Client.Util
 			} 
 		}
 
+		/// <summary>
+		/// Whether path lies inside parent: a case-insensitive prefix match on parent plus a
+		/// separator (\ or /), so "C:\Docs2" is not inside "C:\Docs".
+		/// </summary>
+		public static bool IsInside(string path, string parent)
+		{
+			string prefix = parent.ToLower().TrimEnd('\\', '/');
+			string lowered = path.ToLower();
+			return lowered.StartsWith(prefix + "\\") || lowered.StartsWith(prefix + "/");
+		}
+
 		public string[] SelectedPaths{
 			get{
 				ArrayList result = new ArrayList();
@@ -228,15 +239,13 @@ namespace Renbelix.Client.Util
 				}
 
 				// Filter out any selected path that lies under another selected path, so a parent
-				// folder and its child are not both returned. The test is a case-insensitive
-				// prefix match on the parent plus a separator (\ or /), so "C:\Docs" does not remove
-				// "C:\Docs2". Removal works on a copy because the loops iterate over result.
+				// folder and its child are not both returned (IsInside). Removal works on a copy
+				// because the loops iterate over result.
 				ArrayList expanded = new ArrayList( result );
 
 				foreach (string path in result) {
 					foreach (string path2 in result) {
-						string parent = path.ToLower().TrimEnd('\\', '/');
-						if (path != path2 && (path2.ToLower().StartsWith(parent + "\\") || path2.ToLower().StartsWith(parent + "/"))) {
+						if (path != path2 && IsInside(path2, path)) {
 							Tracer.FormatIf( Tracer.GUI, "SelectedPaths: filtering {0}", path2);
 							expanded.Remove(path2);
 						}

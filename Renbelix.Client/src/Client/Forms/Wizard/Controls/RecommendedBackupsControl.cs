@@ -380,12 +380,9 @@ namespace Renbelix.Client.Forms.Wizard.Controls
 				{
 					RecommendedBackupsManager.BackupFolderInfo per = (RecommendedBackupsManager.BackupFolderInfo) list.GetByIndex(i);
 				
-					// Prefix match ignoring case on the other path plus a separator (\ or /), so
-					// "C:\Data" is a parent of "C:\Data\Old" but not of "C:\Database". Two identical
-					// paths hide each other.
-					string parentPath = per.path.ToLower().TrimEnd('\\', '/');
-					string selPath = sel.path.ToLower();
-					if(selPath == parentPath || selPath.StartsWith(parentPath + "\\") || selPath.StartsWith(parentPath + "/"))
+					// "C:\Data" is a parent of "C:\Data\Old" (IsInside) but not of "C:\Database". Two
+					// identical paths, ignoring case, hide each other.
+					if(sel.path.ToLower() == per.path.ToLower().TrimEnd('\\', '/') || RecommendedBackupsManager.IsInside(sel.path, per.path))
 					{
 						parent = per;
 						break;
