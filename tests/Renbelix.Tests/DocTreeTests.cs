@@ -74,6 +74,16 @@ namespace Renbelix.Tests
 		}
 
 		[Fact]
+		public void AFolderPanelAttachedToNoFolderIsLeftWithTheDefaultCursor()
+		{
+			using (FolderPanel panel = new FolderPanel())
+			{
+				panel.Attach(null);
+				Assert.Same(Cursors.Default, panel.Cursor);
+			}
+		}
+
+		[Fact]
 		public void AGridPanelListsItsNodesChildrenAndHearsTheirChangesUntilDetached()
 		{
 			ENode book = new ENode(null, "book");

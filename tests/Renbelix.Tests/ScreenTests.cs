@@ -53,5 +53,61 @@ namespace Renbelix.Tests
 				Engine.DestroyEngine();
 			}
 		}
+
+		/// <summary>
+		/// The remote access panel, behind the license: its node and shares made here as a connected
+		/// appliance's would be.
+		/// </summary>
+		[Fact]
+		public void RemoteAccessOffersToCloseASelectionWithAnyOpenShareAndEachDefaultEntrySetsItsValue()
+		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), SecondProcess.App + "." + Guid.NewGuid().ToString("N")));
+			new Engine(new Instance(SecondProcess.App, InstanceType.User), new Type[0]);
+			try
+			{
+				RemoteAccessNode remote = Bare<RemoteAccessNode>(Bare<RootNode>(null, ""), "remote");
+				remote["AccessEnabled"] = true;
+				foreach (bool open in new bool[] { false, true })
+				{
+					ShareNode share = Bare<ShareNode>(remote, "share" + open);
+					share.HasRemoteAccess = open;
+					FolderNode folder = Bare<FolderNode>(share, share.Name);
+					folder["IsDeleted"] = false;
+					Field(typeof(ShareNode), "folderNode").SetValue(share, folder);
+					remote.AddChild(share);
+				}
+				using (RemoteAccessPanel panel = new RemoteAccessPanel())
+				{
+					Field(typeof(GridPanel), "node").SetValue(panel, remote);
+					Field(typeof(GridPanel), "rootNode").SetValue(panel, remote.Parent);
+					ChildList list = (ChildList)Field(typeof(GridPanel), "list").GetValue(panel);
+					IntPtr shown = list.Handle;	// Mono's list has no selection before its window
+					list.ListViewItemSorter = null;
+					foreach (ENode share in remote.Children)
+						list.Items.Add(new ListViewItem(share.Name) { Tag = share, Selected = true });
+
+					Assert.Equal(GridPanel.TaskState.Normal, panel.QueryContext("accessDisableSelected"));
+					panel.ExecuteCommand("accessAutoEnable");
+					panel.ExecuteCommand("accessAutoEnable");
+					Assert.True(remote.AccessByDefault);
+				}
+			}
+			finally
+			{
+				Engine.DestroyEngine();
+			}
+		}
+
+		static T Bare<T>(ENode parent, string name) where T : ENode
+		{
+			T node = (T)FormatterServices.GetUninitializedObject(typeof(T));
+			typeof(ENode).GetConstructor(new Type[] { typeof(ENode), typeof(string) }).Invoke(node, new object[] { parent, name });
+			return node;
+		}
+
+		static FieldInfo Field(Type type, string name)
+		{
+			return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+		}
 	}
 }

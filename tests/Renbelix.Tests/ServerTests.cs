@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -9,6 +10,7 @@ using Renbelix.Core;
 using Renbelix.Core.Eventing;
 using Renbelix.Core.Server;
 using Renbelix.Core.XmlRpc;
+using Renbelix.Protocol;
 using Renbelix.Stubs;
 using Renbelix.Util.Crypto;
 using Xunit;
@@ -109,6 +111,20 @@ namespace Renbelix.Tests
 			Assert.DoesNotContain("configure", heard.ToString());
 			Assert.Equal(string.Empty, engine.Config.GetReg("Slurpee." + Serial, string.Empty));
 			Assert.Equal(ConnectState.NeedLicense, manager.State);
+		}
+
+		[Fact]
+		public void StoppingTheApplianceEntityStopsItsClientSession()
+		{
+			engine = new Engine(new Instance(SecondProcess.App, InstanceType.User), new Type[] { typeof(Slurpee) });
+			Slurpee slurpee = (Slurpee)engine.GetLocalEntity("Slurpee");
+			// The session CreateClient leaves once the appliance has taken the key exchange
+			PCSession session = PCSession.CreateSession(slurpee, new ClientInfo(), KeyUtil.GetRSAKeyPair());
+			typeof(Slurpee).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(slurpee, session);
+
+			slurpee.Stop();
+
+			Assert.Null(session.Slurpee);
 		}
 
 		[Fact]

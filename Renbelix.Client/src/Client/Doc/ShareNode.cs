@@ -49,7 +49,7 @@ namespace Renbelix.Client.Doc
 			{
 				return this;
 			}
-			else if (this.Folder != null && path.StartsWith(relpath))
+			else if (this.Folder != null && path.StartsWith(relpath + "/"))
 			{
 				return this.Folder.forPath(path.Substring(relpath.Length));
 			}

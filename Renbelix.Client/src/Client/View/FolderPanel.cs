@@ -87,8 +87,8 @@ namespace Renbelix.Client.View {
             base.Attach(node);
             if (node != null) {
                 FolderNode.Update();
+                Title = FolderNode.Name;
             }
-            Title = FolderNode.Name;
             Cursor = Cursors.Default;
         }
 

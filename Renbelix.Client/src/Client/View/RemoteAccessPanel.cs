@@ -200,7 +200,7 @@ namespace Renbelix.Client.View
                 }
 
                 // quick exit?
-                if (!allEnabled && !allDeletedOrMissing)
+                if (!allEnabled && !allDisabled && !allDeletedOrMissing)
                 {
                     break;
                 }
@@ -386,15 +386,14 @@ namespace Renbelix.Client.View
                 }
                 case "accessAutoEnable":
                 {
-                    // Both default entries toggle AccessByDefault. QueryContext marks the entry
-                    // matching the current value as Selected, so clicking the other one flips the
-                    // value. Clicking the selected one flips it too.
-                    RemoteAccessNode.AccessByDefault = !RemoteAccessNode.AccessByDefault;
+                    // Each default entry sets the value it names. QueryContext marks the entry
+                    // matching the current value as Selected, so clicking that one changes nothing.
+                    RemoteAccessNode.AccessByDefault = true;
                     return;
                 }
                 case "accessAutoDisable":
                 {
-                    RemoteAccessNode.AccessByDefault = !RemoteAccessNode.AccessByDefault;
+                    RemoteAccessNode.AccessByDefault = false;
                     return;
                 }
                 case "accessEnableAll":

@@ -81,11 +81,12 @@ namespace Renbelix.Core.Server
             lock(this)
             {
                 base.Stop();
-                Disconnect();
+                // Disconnect drops the PCSession, so it is stopped first.
                 if(Client!=null)
                 {
                     Client.Stop();
                 }
+                Disconnect();
             }
         }
 

@@ -40,8 +40,9 @@ namespace Renbelix.Client.Forms.Wizard.Controls {
 		private void UpdateColors() {
 			BackColor = _enabled ? bgColorEnabled : bgColorDisabled;
 			ForeColor = _enabled ? fgColorEnabled : fgColorDisabled;
-			// The state image follows the enabled flag, index 1 for enabled and 3 for disabled.
-			this.StateImageIndex = Enabled ? 1 : 3;
+			// The state image follows the enabled flag: an enabled item keeps its check (0 or 1),
+			// a disabled one shows index 3, which reads as checked.
+			this.StateImageIndex = Enabled ? (Checked ? 1 : 0) : 3;
 		}
 	}
 }
